@@ -1,0 +1,83 @@
+namespace MELDADEX.Store.Core.EntityFramework.Enums
+{
+    /// <summary>
+    /// The members are numbered 0–67 by position in groups: Customer 0–8, General 9–16, Item 17–26,
+    /// POS 27–44, PurchaseOrder 45–47, ReasonCode 48–62 and SerialNumber 63–67. Add new options
+    /// only at the end; inserting one inside a group shifts every later value.
+    /// </summary>
+    public enum ConfigurationOptions
+    {
+        Customer_AllowNewCustomerInPOS,
+        Customer_AlwaysDisplayFindWindowsForCustomer,
+        Customer_ConnectToHQToGetACustomerOpenARS,
+        Customer_EnableGlobalCustomersForMultistore,
+        Customer_NewCustomersDefaultAsGlobalCustomers,
+        Customer_PromptForCustomerSelection,
+        Customer_RequireCustomerSelectionForOrders,
+        Customer_RequireCustomerSelectionForQuotes,
+        Customer_RequireCustomerSelectionForSales,
+        General_DoNotRememberListSorts,
+        General_EnableRMSNetworkService,
+        General_ForceOpenCloseAmounts,
+        General_MarkJournalReceiptsAsDuplicate,
+        General_RequireDecimalEntry,
+        General_SuppressBackupReminder,
+        General_UseBlankReceiptInJournal,
+        /// <summary>
+        /// This is value 16, a separate member from General_DoNotRememberListSorts (9); the two are
+        /// not aliases, and each reads and stores its own value.
+        /// </summary>
+        General_DontRememberListSorts,
+        Item_AlwaysDisplayFindWindowForItems,
+        Item_CalculateCostOfKits,
+        Item_DisplayOutOfStock,
+        Item_DisplayUnknownItemScreen,
+        Item_DoNotAllowSaleOfItemsWhenOutOfStock,
+        Item_LookUpUnknownItems,
+        Item_ShowItemExtendedDescription,
+        Item_ShowItemNotes,
+        Item_ShowItemSubDescriptions,
+        Item_ShowPreviouslyDefinedItemSubDescriptions,
+        POS_AutomaticShipping,
+        POS_AutomaticallyCloseChangeScreen,
+        POS_DoNotRoundFoodStamps,
+        POS_EnableBackOrders,
+        POS_ForceLogonEachSale,
+        POS_PreventSaleOfInactiveItems,
+        POS_PrintNoSaleReceipt,
+        POS_PromptForDetailsOnTransactions,
+        POS_PromptForSalesRepresentative,
+        POS_RecordItemComments,
+        POS_RequireSalesRepresentative,
+        POS_ReturnLocalCurrency,
+        POS_SaveTenderInformationWithQuotes,
+        POS_ShareTheOPOSPrinterWithOtherApplications,
+        POS_ShowBinLocationOnPoleDisplay,
+        POS_UseChangeCalculator,
+        POS_UtilizeRandomWeightEANCodes,
+        POS_UtilizeRandomWeightUPCCodes,
+        PurchaseOrder_AllowEditOfClosedPurchaseOrders,
+        PurchaseOrder_HideDetailsByDefault,
+        PurchaseOrder_UpdateSupplierCostAndTaxRateFromPurchaseOrder,
+        ReasonCode_PromptForReasonCodeOnAccountAdjustments,
+        ReasonCode_PromptForReasonCodeOnDiscounts,
+        ReasonCode_PromptForReasonCodeOnManualInventoryAdjustment,
+        ReasonCode_PromptForReasonCodeOnNoSales,
+        ReasonCode_PromptForReasonCodeOnReturns,
+        ReasonCode_PromptForReasonCodeOnTaxChanges,
+        ReasonCode_ReasonCodeRequiredOnAccountAdjustments,
+        ReasonCode_ReasonCodeRequiredOnDiscounts,
+        ReasonCode_ReasonCodeRequiredOnDrops,
+        ReasonCode_ReasonCodeRequiredOnManualInventoryAdjustments,
+        ReasonCode_ReasonCodeRequiredOnNoSales,
+        ReasonCode_ReasonCodeRequiredOnPayouts,
+        ReasonCode_ReasonCodeRequiredOnPhysicalInventoryCountAdjustment,
+        ReasonCode_ReasonCodeRequiredOnReturns,
+        ReasonCode_ReasonCodeRequiredOnTaxChanges,
+        SerialNumber_AllowPOSSerialNumberCreation,
+        SerialNumber_EnforceUniqueSerialNumbers,
+        SerialNumber_RequireSerialNumberAtThePOS,
+        SerialNumber_RequireSerialNumberWhenReceivingInventory,
+        SerialNumber_SynchronizeQuantityWithSerialNumbers
+    }
+}

@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+namespace MELDADEX.Store.Core.EntityFramework.Models
+{
+    /// <summary>
+    /// HasExtendedProperty has no setter, so each implementer decides its value itself.
+    /// </summary>
+    public interface IExtendableModel
+    {
+        Dictionary<string, string> ExtendedPropertyCollection { get; set; }
+        bool HasExtendedProperty { get; }
+    }
+}

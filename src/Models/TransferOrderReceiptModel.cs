@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace MELDADEX.Store.Core.EntityFramework.Models
+{
+    /// <summary>
+    /// The receipt header maps to POD_Receipt, and its lines are reached through PODReceiptEntries.
+    /// </summary>
+    [Table("POD_Receipt")]
+    public class TransferOrderReceiptModel : SynchronizableModel
+    {
+        [Key]
+        [Column("ID", TypeName = "identity")]
+        public int ID { get; set; }
+
+        [Column("StoreID")]
+        public int StoreID { get; set; }
+
+        [Column("LinkID")]
+        public int LinkID { get; set; }
+
+        [Column("DocType")]
+        public int DocType { get; set; }
+
+        [Column("DocOption")]
+        public int DocOption { get; set; }
+
+        /// <summary>
+        /// Number has no initializer, unlike the other strings here, so it stays null until it is
+        /// set.
+        /// </summary>
+        [Column("Number")]
+        public string Number { get; set; }
+
+        [Column("Status")]
+        public int Status { get; set; }
+
+        [Column("OrderID")]
+        public int OrderID { get; set; }
+
+        [Column("OrderNo")]
+        public int OrderNo { get; set; }
+
+        [Column("SupplierID")]
+        public int SupplierID { get; set; }
+
+        [Column("UserID")]
+        public int UserID { get; set; }
+
+        [Column("LocationType")]
+        public int LocationType { get; set; }
+
+        [Column("LocationID")]
+        public int LocationID { get; set; }
+
+        [Column("PurchaserID")]
+        public int PurchaserID { get; set; }
+
+        [Column("ShipViaID")]
+        public int ShipViaID { get; set; }
+
+        [Column("CurrencyID")]
+        public int CurrencyID { get; set; }
+
+        [Column("ExchangeRate")]
+        public double ExchangeRate { get; set; }
+
+        [Column("InvDiscValue")]
+        public double InvDiscValue { get; set; }
+
+        /// <summary>
+        /// This is the only nullable date, so a receipt with no supplier delivery date stores null.
+        /// </summary>
+        [Column("SupplierDelDate")]
+        public DateTime? SupplierDelDate { get; set; }
+
+        [Column("TotalAmount")]
+        public decimal TotalAmount { get; set; }
+
+
+        /// <summary>
+        /// These three dates are stamped with local DateTime.Now when the object is built, not when
+        /// it is saved. They are never null.
+        /// </summary>
+        [Column("DatePosted")]
+        public DateTime DatePosted { get; set; } = DateTime.Now;
+
+        [Column("OrderDate")]
+        public DateTime OrderDate { get; set; } = DateTime.Now;
+
+        [Column("RequiredDate")]
+        public DateTime RequiredDate { get; set; } = DateTime.Now;
+
+        [Column("Reference")]
+        public string Reference { get; set; } = "";
+
+        [Column("AddrTo")]
+        public string AddrTo { get; set; } = "";
+
+        [Column("ShipTo")]
+        public string ShipTo { get; set; } = "";
+
+        [Column("Requisitioner")]
+        public string Requisitioner { get; set; } = "";
+
+        [Column("FOBPoint")]
+        public string FOBPoint { get; set; } = "";
+
+        [Column("Freight")]
+        public string Freight { get; set; } = "";
+
+        [Column("ExternalDocNo")]
+        public string ExternalDocNo { get; set; } = "";
+
+        [Column("SupplierDocNo")]
+        public string SupplierDocNo { get; set; } = "";
+
+        [Column("SupplierDelNo")]
+        public string SupplierDelNo { get; set; } = "";
+
+        [Column("PostingComment")]
+        public string PostingComment { get; set; } = "";
+
+
+        public StoreModel Store { get; set; }
+
+        /// <summary>
+        /// This property is internal, so only code in this assembly can read or set the linked
+        /// order.
+        /// </summary>
+        internal PODOrderModel PODOrder { get; set; }
+
+        public SupplierModel Supplier { get; set; }
+
+        public PurchaserModel Purchaser { get; set; }
+
+        public CurrencyModel Currency { get; set; }
+
+        /// <summary>
+        /// The collection starts as an empty HashSet, so lines can be added to a new receipt
+        /// without a null check.
+        /// </summary>
+        public ICollection<TransferOrderReceiptEntryModel> PODReceiptEntries { get; set; } = new HashSet<TransferOrderReceiptEntryModel>();
+    }
+}

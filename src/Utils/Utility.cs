@@ -1,0 +1,6 @@
+namespace MELDADEX.Store.Core.EntityFramework.Utils
+{
+    class Utility
+    {
+    }
+}
