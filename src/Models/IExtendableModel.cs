@@ -10,4 +10,12 @@ namespace MELDADEX.Store.Core.EntityFramework.Models
         Dictionary<string, string> ExtendedPropertyCollection { get; set; }
         bool HasExtendedProperty { get; }
     }
+
+    /// <summary>
+    /// An extendable model whose extended properties are kept in an extension model of type T.
+    /// </summary>
+    public interface IExtendableModel<T> : IExtendableModel
+        where T : IExtModel
+    {
+    }
 }

@@ -2,7 +2,6 @@ using MELDADEX.Store.Core.EntityFramework.Common;
 using MELDADEX.Store.Core.EntityFramework.Contracts;
 using MELDADEX.Store.Core.EntityFramework.Enums;
 using MELDADEX.Store.Core.EntityFramework.Extensions;
-using MELDADEX.Store.Core.EntityFramework.Resolvers;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -3,20 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using MELDADEX.Store.Core.EntityFramework.Common;
-using MELDADEX.Store.Core.EntityFramework.Constants;
 using MELDADEX.Store.Core.EntityFramework.DataContext;
 using MELDADEX.Store.Core.EntityFramework.Enums;
 using MELDADEX.Store.Core.EntityFramework.Extensions;
 using MELDADEX.Store.Core.EntityFramework.Models;
-using MELDADEX.Store.Core.EntityFramework.Models.Gridview;
-using MELDADEX.Store.Core.EntityFramework.Interfaces;
-using MELDADEX.Store.Core.EntityFramework.Maintenance;
-using MELDADEX.Central.Models.Printing;
-using MELDADEX.Central.Code.Printing;
 using System.Data.SqlClient;
 using MELDADEX.Store.Core.EntityFramework.Utils;
-using MELDADEX.Store.Core.EntityFramework.Globals;
-using MELDADEX.Store.Core.EntityFramework.ChangeLogger;
 
 namespace MELDADEX.Store.Core.EntityFramework.Services
 {

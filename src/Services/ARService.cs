@@ -473,6 +473,13 @@ AND (A.[ClosingDate] IS NULL)) ORDER BY A.[DueDate], A.[ID]";
             );
         }
 
+        public IList<ARLedgerEntryModel> GetLedgerEntries(int accountId, int holdReasonId, bool positive)
+        {
+            return GetLedgerEntries(accountId)
+                .Where(f => f.HoldReasonID == holdReasonId && f.Positive == positive)
+                .ToList();
+        }
+
         public IList<ARLedgerEntryModel> GetLedgerEntriesOnCentral(int accountId)
         {
             return storeEntityFramework.ARAccountService.QueryBy<ARLedgerEntryModel>(

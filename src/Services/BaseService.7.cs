@@ -1,4 +1,3 @@
-using MELDADEX.Store.Core.EntityFramework.ActiveRecord.Attributes;
 using MELDADEX.Store.Core.EntityFramework.Common;
 using MELDADEX.Store.Core.EntityFramework.DataContext;
 using MELDADEX.Store.Core.EntityFramework.Exceptions;

@@ -1,13 +1,8 @@
-using MELDADEX.Central.Models.Printing;
 using MELDADEX.Store.Core.EntityFramework.Common;
-using MELDADEX.Store.Core.EntityFramework.ChangeLogger;
-using MELDADEX.Store.Core.EntityFramework.Constants;
 using MELDADEX.Store.Core.EntityFramework.DataContext;
 using MELDADEX.Store.Core.EntityFramework.Enums;
 using MELDADEX.Store.Core.EntityFramework.Extensions;
 using MELDADEX.Store.Core.EntityFramework.Models;
-using MELDADEX.Store.Core.EntityFramework.Models.Gridview;
-using MELDADEX.Store.Core.EntityFramework.Properties;
 using MELDADEX.Store.Core.EntityFramework.Utils;
 using System;
 using System.Collections.Generic;

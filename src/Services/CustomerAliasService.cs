@@ -2,7 +2,7 @@ using MELDADEX.Store.Core.EntityFramework.Common;
 using MELDADEX.Store.Core.EntityFramework.Enums;
 using MELDADEX.Store.Core.EntityFramework.Extensions;
 using MELDADEX.Store.Core.EntityFramework.Models;
-using MELDADEX.Store.Core.EntityFramework.Models.CustomerModel;
+using static MELDADEX.Store.Core.EntityFramework.Models.CustomerModel;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;

@@ -1,7 +1,7 @@
 using MELDADEX.Store.Core.EntityFramework.Common;
 using MELDADEX.Store.Core.EntityFramework.Enums;
 using MELDADEX.Store.Core.EntityFramework.Extensions;
-using MELDADEX.Store.Core.EntityFramework.Models.CompositeItemModel;
+using static MELDADEX.Store.Core.EntityFramework.Models.CompositeItemModel;
 using CompositeItemDimensionAttributeModel = MELDADEX.Store.Core.EntityFramework.Models.CompositeItemModel.CompositeItemDimensionModel.CompositeItemDimensionAttributeModel;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,7 @@ using MELDADEX.Store.Core.EntityFramework.DataContext;
 using MELDADEX.Store.Core.EntityFramework.Enums;
 using MELDADEX.Store.Core.EntityFramework.Extensions;
 using MELDADEX.Store.Core.EntityFramework.Models;
-using MELDADEX.Store.Core.EntityFramework.Models.CompositeItemModel.CompositeItemDimensionModel;
+using static MELDADEX.Store.Core.EntityFramework.Models.CompositeItemModel.CompositeItemDimensionModel;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
-using MELDADEX.Store.Core.EntityFramework.DataAccess;
 using MELDADEX.Store.Core.EntityFramework.Common;
 using MELDADEX.Store.Core.EntityFramework.Models;
 using MELDADEX.Store.Core.EntityFramework.Enums;
 using MELDADEX.Store.Core.EntityFramework.Extensions;
 using MELDADEX.Store.Core.EntityFramework.DataContext;
-using MELDADEX.Store.Core.EntityFramework.Validation;
 
 namespace MELDADEX.Store.Core.EntityFramework.Services
 {

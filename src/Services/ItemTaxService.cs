@@ -10,8 +10,6 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
     using MELDADEX.Store.Core.EntityFramework.Extensions;
     using MELDADEX.Store.Core.EntityFramework.Models;
     using MELDADEX.Store.Core.EntityFramework.Common;
-    using MELDADEX.Store.Core.EntityFramework.Properties;
-    using MELDADEX.Store.Core.EntityFramework.Types;
     using MELDADEX.Store.Core.EntityFramework.Enums;
 
     #endregion

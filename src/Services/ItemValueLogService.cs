@@ -1,12 +1,10 @@
 using System;
 using System.Threading.Tasks;
-using MELDADEX.Store.Core.EntityFramework.DataAccess;
 using MELDADEX.Store.Core.EntityFramework.Common;
 using MELDADEX.Store.Core.EntityFramework.Models;
 using MELDADEX.Store.Core.EntityFramework.Enums;
 using MELDADEX.Store.Core.EntityFramework.Extensions;
 using MELDADEX.Store.Core.EntityFramework.DataContext;
-using MELDADEX.Store.Core.EntityFramework.Validation;
 
 namespace MELDADEX.Store.Core.EntityFramework.Services
 {

@@ -8,7 +8,6 @@ using MELDADEX.Store.Core.EntityFramework.DataContext;
 using MELDADEX.Store.Core.EntityFramework.Enums;
 using MELDADEX.Store.Core.EntityFramework.Extensions;
 using MELDADEX.Store.Core.EntityFramework.Models;
-using MELDADEX.Store.Core.EntityFramework.Validations;
 using System.Security;
 
 namespace MELDADEX.Store.Core.EntityFramework.Services

@@ -7,8 +7,7 @@ using MELDADEX.Store.Core.EntityFramework.DataContext;
 using MELDADEX.Store.Core.EntityFramework.Enums;
 using MELDADEX.Store.Core.EntityFramework.Extensions;
 using MELDADEX.Store.Core.EntityFramework.Models;
-using MELDADEX.Store.Core.EntityFramework.Models.ItemModel;
-using MELDADEX.Store.Core.EntityFramework.Properties;
+using static MELDADEX.Store.Core.EntityFramework.Models.ItemModel;
 
 namespace MELDADEX.Store.Core.EntityFramework.Services
 {

@@ -1,10 +1,8 @@
 using MELDADEX.Store.Core.EntityFramework.Common;
-using MELDADEX.Store.Core.EntityFramework.Common.Attributes;
 using MELDADEX.Store.Core.EntityFramework.Enums;
 using MELDADEX.Store.Core.EntityFramework.Extensions;
 using MELDADEX.Store.Core.EntityFramework.Models;
 using MELDADEX.Store.Core.EntityFramework.Models.ExtModels;
-using MELDADEX.Store.Core.EntityFramework.Models.ItemModel;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 
