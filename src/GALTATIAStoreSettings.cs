@@ -249,10 +249,10 @@ namespace MELDADEX.Store.Core.EntityFramework
 
             fs = File.Create(sFilePath);
 
-            FileSecurity fileSecurity = File.GetAccessControl(sFilePath);
+            FileSecurity fileSecurity = new FileInfo(sFilePath).GetAccessControl();
             SecurityIdentifier localUsers = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
             fileSecurity.AddAccessRule(new FileSystemAccessRule(localUsers, FileSystemRights.FullControl, AccessControlType.Allow));
-            File.SetAccessControl(sFilePath, fileSecurity);
+            new FileInfo(sFilePath).SetAccessControl(fileSecurity);
 
 
 
@@ -272,13 +272,13 @@ namespace MELDADEX.Store.Core.EntityFramework
                                    
             if (File.Exists(sFilePath))
             {
-                FileSecurity fileSecurity = File.GetAccessControl(sFilePath);
+                FileSecurity fileSecurity = new FileInfo(sFilePath).GetAccessControl();
                 SecurityIdentifier localUsers = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
                 fileSecurity.GetAccessRules(true, true, typeof(NTAccount));
                 try
                 {
                     fileSecurity.AddAccessRule(new FileSystemAccessRule(localUsers, FileSystemRights.FullControl, AccessControlType.Allow));
-                    File.SetAccessControl(sFilePath, fileSecurity);
+                    new FileInfo(sFilePath).SetAccessControl(fileSecurity);
                 }
                 catch (Exception)
                 {

@@ -1,12 +1,13 @@
 namespace MELDADEX.Store.Core.EntityFramework.Enums
 {
     /// <summary>
-    /// Implicit numbering gives Categories 1, Items 2 and ItemClasses 3.
+    /// Implicit numbering gives Categories 1, Items 2, ItemClasses 3 and CompositeItems 4.
     /// </summary>
     public enum RelatedDepartment : byte
     {
         Categories=1,
         Items,
-        ItemClasses
+        ItemClasses,
+        CompositeItems
     }
 }

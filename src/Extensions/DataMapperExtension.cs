@@ -150,7 +150,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Extensions
         /// Builds a table named after T. Columns use each property's ColumnAttribute name in
         /// property order, and rows are filled by position from the same property list.
         /// </summary>
-        public static DataTable ToDataTable<T>(IEnumerable<T> items)
+        public static DataTable ToDataTable<T>(this IEnumerable<T> items)
         {
 			var tb = new DataTable(typeof(T).Name);
 
@@ -226,7 +226,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Extensions
         /// Works like ToDataTable, but names in requiredFields are kept even when IgnoredFieldList
         /// or _ignoreFields would drop them. requiredFields must not be null.
         /// </summary>
-        public static DataTable ToDataTableWithRequiredFields<T>(IEnumerable<T> items, List<string> requiredFields)
+        public static DataTable ToDataTableWithRequiredFields<T>(this IEnumerable<T> items, List<string> requiredFields)
         {
             var tb = new DataTable(typeof(T).Name);
 

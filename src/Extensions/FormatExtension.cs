@@ -3,14 +3,14 @@ using MELDADEX.Store.Core.EntityFramework.Models;
 
 namespace MELDADEX.Store.Core.EntityFramework.Extensions
 {
-    public class FormatExtension
+    public static class FormatExtension
     {
         /// <summary>
         /// Builds a multi-line block: name, street lines, "City, State Zip", then optional phone,
         /// fax and a contact set off by a blank line. Address2, State, Zip, Phone and Fax must not
         /// be null because their Length is read. Contact may be null.
         /// </summary>
-        public static string Address(string name, string contact, AddressModel address)
+        public static string Address(this string name, string contact, AddressModel address)
         {
             StringBuilder addr = new StringBuilder(name);
 

@@ -235,7 +235,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 		/// </summary>
 		private bool IsValid(ARTransactionModel model)
 		{
-			if (this.IsNullOrEmpty(model))
+			if (model.IsNullOrEmpty())
 				return false;
 			
 			if (!this.ModelState(model).IsValidIfNoThrowException)

@@ -284,7 +284,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 			
 		private bool IsValid(AuditLogModel model)
 		{
-			if (this.IsNullOrEmpty(model))
+			if (model.IsNullOrEmpty())
 				return false;
 			
 			if (!this.ModelState(model).IsValidIfNoThrowException)

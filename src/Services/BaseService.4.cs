@@ -127,7 +127,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
         {
             // Here parameters is typed object, so the call binds at compile time. ToList copies
             // the awaited sequence into the list the signature promises.
-            return (await MultiMapAsync<T1, T2, DataReaderExtension.DontMap, DataReaderExtension.DontMap, DataReaderExtension.DontMap, DataReaderExtension.DontMap, TReturn>(query, map, parameters, splitOn)).ToList();
+            return (await MultiMapAsync<T1, T2, DataReaderExtension.DontMap, TReturn>(query, map, parameters, splitOn)).ToList();
         }
 
         /// <summary>
@@ -147,7 +147,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
         {
             // ToList runs only after the await, so the mapped rows are copied once MultiMapAsync
             // has completed.
-            return (await MultiMapAsync<T1, T2, T3, DataReaderExtension.DontMap, DataReaderExtension.DontMap, DataReaderExtension.DontMap, TReturn>(query, map, parameters, splitOn)).ToList();
+            return (await MultiMapAsync<T1, T2, T3, TReturn>(query, map, parameters, splitOn)).ToList();
         }
 
         /// <summary>

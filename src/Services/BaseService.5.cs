@@ -36,14 +36,14 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
         }
 
         /// <summary>
-        /// filterCommand is only the filter part. SqlBuilder.GetCommand builds the full statement
+        /// filterCommand is only the filter part. SqlBuilder.SelectCommand builds the full statement
         /// for TModel around it.
         /// </summary>
         public virtual async Task<IList<TModel>> FindByAsync<TModel>(string filterCommand, dynamic prarameterValues) where TModel : new()
         {
             // prarameterValues is dynamic, so the ExecuteReaderAsync overload is chosen at run
             // time from the argument's actual type.
-            return await this.ExecuteReaderAsync<TModel>(SqlBuilder.GetCommand<TModel>(filterCommand), prarameterValues);
+            return await this.ExecuteReaderAsync<TModel>(SqlBuilder.SelectCommand<TModel>(filterCommand), prarameterValues);
         }
 
         public virtual async Task<IList<TModel>> QueryByAsync<TModel>(string sqlCommand, dynamic prarameterValues) where TModel : new()
@@ -196,7 +196,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 // Only the column name is put into the SQL text, and it always comes from the
                 // fixed names in GetValueByModel. The value is always passed as a parameter.
                 existCommand = SqlBuilder.ExistCommand<TModel>($"{columnName} = @__p1");
-                exist = this.Exist<TModel>(existCommand, prarameterValues: new { __p1 = columnValue });
+                exist = this.Exist<TModel>(existCommand, parameters: new { __p1 = columnValue });
             }
             else
             {
@@ -204,7 +204,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 // "ItemLookupCode = @__p1 AND ID != @__p2" with __p1 = "A100" and __p2 = 12, so
                 // only other items with "A100" count.
                 existCommand = SqlBuilder.ExistCommand<TModel>($"{columnName} = @__p1 AND {insertColumnNameCase} != @__p2");
-                exist = this.Exist<TModel>(existCommand, prarameterValues: new { __p1 = columnValue, __p2 = columnKeyValue });
+                exist = this.Exist<TModel>(existCommand, parameters: new { __p1 = columnValue, __p2 = columnKeyValue });
             }
 
             if (exist)
@@ -247,12 +247,12 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             if (insertCase)
             {
                 existCommand = SqlBuilder.ExistCommand<TModel>($"{columnName} = @__p1");
-                exist = await this.ExistAsync<TModel>(existCommand, prarameterValues: new { __p1 = columnValue });
+                exist = await this.ExistAsync<TModel>(existCommand, parameters: new { __p1 = columnValue });
             }
             else
             {
                 existCommand = SqlBuilder.ExistCommand<TModel>($"{columnName} = @__p1 AND {insertColumnNameCase} != @__p2");
-                exist = await this.ExistAsync<TModel>(existCommand, prarameterValues: new { __p1 = columnValue, __p2 = columnKeyValue });
+                exist = await this.ExistAsync<TModel>(existCommand, parameters: new { __p1 = columnValue, __p2 = columnKeyValue });
             }
 
             if (exist)

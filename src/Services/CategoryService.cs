@@ -527,7 +527,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
         /// </summary>
         public int Delete(string code, bool bForce = false)
         {
-            var cmdText = SqlBuilder.SelectCommand<CategoryModel>(filterClause: "Code=@Code");
+            var cmdText = SqlBuilder.SelectCommand<CategoryModel>(parameters: "Code=@Code");
             var model = this.GetBy<CategoryModel>(cmdText, new { Code = code }).FirstOrDefault();
          
             // Return 0 if category do not exits to delete
@@ -566,7 +566,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
         /// </summary>
         public async Task<int> DeleteAsync(string code, bool bForce = false)
         {
-            var cmdText = SqlBuilder.SelectCommand<CategoryModel>(filterClause: "Code=@Code");
+            var cmdText = SqlBuilder.SelectCommand<CategoryModel>(parameters: "Code=@Code");
             var models = await this.GetByAsync<CategoryModel>(cmdText, new { Code = code });
 
             var model = models.FirstOrDefault();
@@ -607,7 +607,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
         private bool IsValid(CategoryModel model)
         {
             // Validating  model. If inValid, we break and return false;
-            var state = this.ModelState<CategoryModel>(model);
+            dynamic state = this.ModelState<CategoryModel>(model);
             // invalid whenver model has at least one violation
             if (!state.IsValidIfNoThrowException) return false;
             state = this.ModelState<DepartmentModel>(model.Department);

@@ -80,7 +80,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 
 		private bool IsValid(ChargeModel model)
 		{
-			if (this.IsNullOrEmpty(model))
+			if (model.IsNullOrEmpty())
 				return false;
 
 			if (!this.ModelState(model).IsValidIfNoThrowException)

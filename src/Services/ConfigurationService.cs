@@ -240,17 +240,17 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             // so no check runs while records are being staged.
             if (model.ItemTax.NotNull())
             {
-                CheckUniqueConstraint<ItemTaxModel>(model.ItemTax, isNew: true);
+                CheckUniqueConstraint<ItemTaxModel>(model.ItemTax, insertCase: true);
             }
 
             if (model.Store.NotNull())
             {
-                CheckUniqueConstraint<StoreModel>(model.Store, isNew: true);
+                CheckUniqueConstraint<StoreModel>(model.Store, insertCase: true);
             }
 
             if (model.Tender.NotNull())
             {
-                CheckUniqueConstraint<TenderModel>(model.Tender, isNew: true);
+                CheckUniqueConstraint<TenderModel>(model.Tender, insertCase: true);
             }
 
             var uow = _dataContext.CreateUnitOfWork();
@@ -300,17 +300,17 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 
             if (model.ItemTax.NotNull())
             {
-                await CheckUniqueConstraintAsync<ItemTaxModel>(model.ItemTax, isNew: true);
+                await CheckUniqueConstraintAsync<ItemTaxModel>(model.ItemTax, insertCase: true);
             }
 
             if (model.Store.NotNull())
             {
-                await CheckUniqueConstraintAsync<StoreModel>(model.Store, isNew: true);
+                await CheckUniqueConstraintAsync<StoreModel>(model.Store, insertCase: true);
             }
 
             if (model.Tender.NotNull())
             {
-                await CheckUniqueConstraintAsync<TenderModel>(model.Tender, isNew: true);
+                await CheckUniqueConstraintAsync<TenderModel>(model.Tender, insertCase: true);
             }
 
             // The same ordering as Create applies: related records get their ids before the
@@ -362,17 +362,17 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             // isNew is false here so the uniqueness check treats these as existing records.
             if (model.ItemTax.NotNull())
             {
-                CheckUniqueConstraint<ItemTaxModel>(model.ItemTax, isNew: false);
+                CheckUniqueConstraint<ItemTaxModel>(model.ItemTax, insertCase: false);
             }
 
             if (model.Store.NotNull())
             {
-                CheckUniqueConstraint<StoreModel>(model.Store, isNew: false);
+                CheckUniqueConstraint<StoreModel>(model.Store, insertCase: false);
             }
 
             if (model.Tender.NotNull())
             {
-                CheckUniqueConstraint<TenderModel>(model.Tender, isNew: false);
+                CheckUniqueConstraint<TenderModel>(model.Tender, insertCase: false);
             }
 
             var uow = _dataContext.CreateUnitOfWork();
@@ -429,9 +429,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             if (!IsValid(model))
                 return 0;
 
-            await CheckUniqueConstraintAsync<ItemTaxModel>(model.ItemTax, isNew: false);
-            await CheckUniqueConstraintAsync<StoreModel>(model.Store, isNew: false);
-            await CheckUniqueConstraintAsync<TenderModel>(model.Tender, isNew: false);
+            await CheckUniqueConstraintAsync<ItemTaxModel>(model.ItemTax, insertCase: false);
+            await CheckUniqueConstraintAsync<StoreModel>(model.Store, insertCase: false);
+            await CheckUniqueConstraintAsync<TenderModel>(model.Tender, insertCase: false);
 
             var uow = _dataContext.CreateUnitOfWork();
 

@@ -55,7 +55,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             if (model != null)
             {
                 // create the included objects
-                if (includedObjects != null && includedObjects.Contains(RelatedCustomerAlias.Customer))
+                if (includedObjects != null && includedObjects.Contains(RelatedCustomerAlias.Customers))
                 {
                     // Loaded by the alias's CustomerId; otherwise Customer keeps whatever the
                     // loaded model holds.
@@ -74,7 +74,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             if (model != null)
             {
                 // create the included objects
-                if (includedObjects != null && includedObjects.Contains(RelatedCustomerAlias.Customer))
+                if (includedObjects != null && includedObjects.Contains(RelatedCustomerAlias.Customers))
                 {
                     model.Customer = await GetByIdAsync<CustomerModel>(model.CustomerId);
                 }
@@ -91,7 +91,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             var sql = SqlBuilder.SelectCommand<CustomerAliasModel>("AccountNumber LIKE @AccountNumber");
             var models = GetBy<CustomerAliasModel>(sql, new { AccountNumber = criteriaSearch });
 
-            if (models != null && models.Count > 0 && includedObjects.Contains(RelatedCustomerAlias.Customer))
+            if (models != null && models.Count > 0 && includedObjects.Contains(RelatedCustomerAlias.Customers))
             {
                 // Distinct account numbers are sent, so aliases with "A1", "A1" and "B2" produce
                 // one lookup with two keys.
@@ -116,7 +116,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             var sql = SqlBuilder.SelectCommand<CustomerAliasModel>("AccountNumber LIKE @AccountNumber");
             var models = await GetByAsync<CustomerAliasModel>(sql, new { AccountNumber = criteriaSearch });
 
-            if (models != null && models.Count > 0 && includedObjects.Contains(RelatedCustomerAlias.Customer))
+            if (models != null && models.Count > 0 && includedObjects.Contains(RelatedCustomerAlias.Customers))
             {
                 var customers = await GetByAsync<CustomerModel, string>(models.GroupBy(f => f.AccountNumber).Select(f => f.Key).ToArray(), "AccountNumber");
 

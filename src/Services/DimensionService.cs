@@ -38,10 +38,10 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 foreach (var i in includedObjects)
                 {
                     if (i == RelatedDimension.ItemClasses)
-                        model.ItemClasses = GetBy<CompositeItemModel, int>(other: "Dimensions", others: new int[] { model.Id });
+                        model.ItemClasses = GetBy<CompositeItemModel, int>(paramName: "Dimensions", values: new int[] { model.Id });
 
                     if (i == RelatedDimension.DimensionAttributes)
-                        model.DimensionAttributes = GetBy<CompositeItemDimensionModel.CompositeItemDimensionAttributeModel, int>(other: "DimensionId", others: new int[] { model.Id });
+                        model.DimensionAttributes = GetBy<CompositeItemDimensionModel.CompositeItemDimensionAttributeModel, int>(paramName: "DimensionId", values: new int[] { model.Id });
                 }
             }
             return model;
@@ -59,10 +59,10 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 foreach (var i in includedObjects)
                 {
                     if (i == RelatedDimension.ItemClasses)
-                        model.ItemClasses = await GetByAsync<CompositeItemModel, int>(other: "Dimensions", others: new int[] { model.Id });
+                        model.ItemClasses = await GetByAsync<CompositeItemModel, int>(paramName: "Dimensions", values: new int[] { model.Id });
 
                     if (i == RelatedDimension.DimensionAttributes)
-                        model.DimensionAttributes = await GetByAsync<CompositeItemDimensionModel.CompositeItemDimensionAttributeModel, int>(other: "DimensionId", others: new int[] { model.Id });
+                        model.DimensionAttributes = await GetByAsync<CompositeItemDimensionModel.CompositeItemDimensionAttributeModel, int>(paramName: "DimensionId", values: new int[] { model.Id });
                 }
             }
             return model;
@@ -94,7 +94,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                         // One query loads the links for every matched dimension, and they are then
                         // split per model in memory. Grouping by Id passes each id only once: ids
                         // 3, 3, 5 query with 3 and 5.
-                        var itemClasses = GetBy<CompositeItemModel, int>(other: "Dimensions", others: models.GroupBy(f => f.Id).Select(f => f.Key).ToArray());
+                        var itemClasses = GetBy<CompositeItemModel, int>(paramName: "Dimensions", values: models.GroupBy(f => f.Id).Select(f => f.Key).ToArray());
 
                         foreach(var model in models)
                         {
@@ -104,7 +104,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 
                     if (i == RelatedDimension.DimensionAttributes)
                     {
-                        var dimensionAttributes = GetBy<CompositeItemDimensionModel.CompositeItemDimensionAttributeModel, int>(other: "DimensionId", others: models.GroupBy(f => f.Id).Select(f => f.Key).ToArray());
+                        var dimensionAttributes = GetBy<CompositeItemDimensionModel.CompositeItemDimensionAttributeModel, int>(paramName: "DimensionId", values: models.GroupBy(f => f.Id).Select(f => f.Key).ToArray());
 
                         foreach (var model in models)
                         {
@@ -136,7 +136,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 {
                     if (i == RelatedDimension.ItemClasses)
                     {
-                        var itemClasses = await GetByAsync<CompositeItemModel, int>(other: "Dimensions", others: models.GroupBy(f => f.Id).Select(f => f.Key).ToArray());
+                        var itemClasses = await GetByAsync<CompositeItemModel, int>(paramName: "Dimensions", values: models.GroupBy(f => f.Id).Select(f => f.Key).ToArray());
 
                         foreach (var model in models)
                         {
@@ -146,7 +146,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 
                     if (i == RelatedDimension.DimensionAttributes)
                     {
-                        var dimensionAttributes = await GetByAsync<CompositeItemDimensionModel.CompositeItemDimensionAttributeModel, int>(other: "DimensionId", others: models.GroupBy(f => f.Id).Select(f => f.Key).ToArray());
+                        var dimensionAttributes = await GetByAsync<CompositeItemDimensionModel.CompositeItemDimensionAttributeModel, int>(paramName: "DimensionId", values: models.GroupBy(f => f.Id).Select(f => f.Key).ToArray());
 
                         foreach (var model in models)
                         {
@@ -178,10 +178,10 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 return 0;
 
             if (Check.NotNull(model))
-                CheckUniqueConstraint(model, isAdd: true);
+                CheckUniqueConstraint(model, insertCase: true);
 
             if (Check.NotNull(model.ItemClasses))
-                CheckUniqueConstraint(model.ItemClasses, isAdd: true);
+                CheckUniqueConstraint(model.ItemClasses, insertCase: true);
 
             var uow = _dataContext.CreateUnitOfWork();
             // The parent is added first because its result is the new id that the links below are
@@ -227,10 +227,10 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 return 0;
 
             if (Check.NotNull(model))
-                await CheckUniqueConstraintAsync(model, isAdd: true);
+                await CheckUniqueConstraintAsync(model, insertCase: true);
 
             if (Check.NotNull(model.ItemClasses))
-                await CheckUniqueConstraintAsync(model.ItemClasses, isAdd: true);
+                await CheckUniqueConstraintAsync(model.ItemClasses, insertCase: true);
 
             var uow = _dataContext.CreateUnitOfWork();
             var result = await AddAsync(model);
@@ -273,10 +273,10 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 return 0;
 
             if (Check.NotNull(model))
-                CheckUniqueConstraint(model, isAdd: false);
+                CheckUniqueConstraint(model, insertCase: false);
 
             if (Check.NotNull(model.ItemClasses))
-                CheckUniqueConstraint(model.ItemClasses, isAdd: false);
+                CheckUniqueConstraint(model.ItemClasses, insertCase: false);
 
             var uow = _dataContext.CreateUnitOfWork();
 
@@ -313,10 +313,10 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 return 0;
 
             if (Check.NotNull(model))
-                await CheckUniqueConstraintAsync(model, isAdd: false);
+                await CheckUniqueConstraintAsync(model, insertCase: false);
 
             if (Check.NotNull(model.ItemClasses))
-                await CheckUniqueConstraintAsync(model.ItemClasses, isAdd: false);
+                await CheckUniqueConstraintAsync(model.ItemClasses, insertCase: false);
 
             var uow = _dataContext.CreateUnitOfWork();
 
@@ -357,9 +357,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 // dimension row is removed by this method.
                 if (!bForce)
                 {
-                    CheckForeignKeyConstraint<CompositeItemModel>(other: "Dimensions", value: data.Id);
+                    CheckForeignKeyConstraint<CompositeItemModel>(columnName: "Dimensions", paramValue: data.Id);
 
-                    CheckForeignKeyConstraint<CompositeItemDimensionModel.CompositeItemDimensionAttributeModel>(other: "DimensionId", value: data.Id);
+                    CheckForeignKeyConstraint<CompositeItemDimensionModel.CompositeItemDimensionAttributeModel>(columnName: "DimensionId", paramValue: data.Id);
                 }
 
                 var uow = _dataContext.CreateUnitOfWork();
@@ -391,9 +391,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 
                 if (!bForce)
                 {
-                    await CheckForeignKeyConstraintAsync<CompositeItemModel>(other: "Dimensions", value: data.Id);
+                    await CheckForeignKeyConstraintAsync<CompositeItemModel>(columnName: "Dimensions", paramValue: data.Id);
 
-                    await CheckForeignKeyConstraintAsync<CompositeItemDimensionModel.CompositeItemDimensionAttributeModel>(other: "DimensionId", value: data.Id);
+                    await CheckForeignKeyConstraintAsync<CompositeItemDimensionModel.CompositeItemDimensionAttributeModel>(columnName: "DimensionId", paramValue: data.Id);
                 }
 
                 var uow = _dataContext.CreateUnitOfWork();
@@ -429,9 +429,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 
             if (!bForce)
             {
-                CheckForeignKeyConstraint<CompositeItemModel, int>(other: "Dimensions", values: models.Select(f => f.Id).ToList());
+                CheckForeignKeyConstraint<CompositeItemModel, int>(columnName: "Dimensions", paramValueList: models.Select(f => f.Id).ToList());
 
-                CheckForeignKeyConstraint<CompositeItemDimensionModel.CompositeItemDimensionAttributeModel, int>(other: "DimensionId", values: models.Select(f => f.Id).ToList());
+                CheckForeignKeyConstraint<CompositeItemDimensionModel.CompositeItemDimensionAttributeModel, int>(columnName: "DimensionId", paramValueList: models.Select(f => f.Id).ToList());
             }
 
             var uow = _dataContext.CreateUnitOfWork();
@@ -464,9 +464,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 
             if (!bForce)
             {
-                await CheckForeignKeyConstraintAsync<CompositeItemModel, int>(other: "Dimensions", values: models.Select(f => f.Id).ToList());
+                await CheckForeignKeyConstraintAsync<CompositeItemModel, int>(columnName: "Dimensions", paramValueList: models.Select(f => f.Id).ToList());
 
-                await CheckForeignKeyConstraintAsync<CompositeItemDimensionModel.CompositeItemDimensionAttributeModel, int>(other: "DimensionId", values: models.Select(f => f.Id).ToList());
+                await CheckForeignKeyConstraintAsync<CompositeItemDimensionModel.CompositeItemDimensionAttributeModel, int>(columnName: "DimensionId", paramValueList: models.Select(f => f.Id).ToList());
             }
 
             var uow = _dataContext.CreateUnitOfWork();

@@ -158,7 +158,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 			// failing check leaves nothing staged.
 			if (model.Item.NotNull())
 			{
-				CheckUniqueConstraint(model.Item, create: true);
+				CheckUniqueConstraint(model.Item, insertCase: true);
 			}
 			
 			var uow = _dataContext.CreateUnitOfWork();
@@ -203,7 +203,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 
 			if (model.Item.NotNull())
 			{
-				await CheckUniqueConstraintAsync(model.Item, create: true);
+				await CheckUniqueConstraintAsync(model.Item, insertCase: true);
 			}
 			
 			var uow = _dataContext.CreateUnitOfWork();
@@ -254,7 +254,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 
 			if (model.Item.NotNull())
 			{
-				CheckUniqueConstraint(model.Item, create: false);
+				CheckUniqueConstraint(model.Item, insertCase: false);
 			}
 			
 			var uow = _dataContext.CreateUnitOfWork();
@@ -294,7 +294,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 
 			if (model.Item.NotNull())
 			{
-				await CheckUniqueConstraintAsync(model.Item, create: false);
+				await CheckUniqueConstraintAsync(model.Item, insertCase: false);
 			}
 			
 			var uow = _dataContext.CreateUnitOfWork();

@@ -143,7 +143,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
         /// </summary>
         public string GetNewOrderNumber(MaskOrderType objType, bool isInvoice = false)
         {
-            MaskModel mask = FindBy<MaskModel>("Type = @Type", Param((int)objType)).FirstOrDefault();
+            MaskModel mask = FindBy<MaskModel>("Type = @Type", new { Type = (int)objType }).FirstOrDefault();
             bool hasSeperator = false;
             string maskWithoutSeperator = mask.Mask;
             if (mask.Seperator.Trim().Length > 0)
@@ -174,9 +174,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             if (!strFormat.StartsWith("%")) strFormat = "%" + strFormat;
             if (!strFormat.EndsWith("%")) strFormat += "%";
 
-            string strMaxNumber = ExecuteScalar(strQuery, System.Data.CommandType.Text,
+            string strMaxNumber = ExecuteScalar(strQuery, System.Data.CommandType.Text, new[] {
                 new SqlParameter("@DocType", Convert.ToInt16(objType)),
-                new SqlParameter("@Format", strFormat)).ToString();
+                new SqlParameter("@Format", strFormat) }).ToString();
             int seqNumber = 0;
             // An empty result means no existing number matched the pattern, so numbering begins at
             // StartNumber.
@@ -220,7 +220,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             while (!noDupFound)
             {
                 strNewNumber = GetNewMaskOrder(mask.Mask, mask.Seperator, mask.Constant1, mask.Constant2, mask.Constant3, seqNumber);
-                noDupFound = ExecuteScalar(strTblName, System.Data.CommandType.Text, new SqlParameter("@Number", strNewNumber)).ToInt() == 0;
+                noDupFound = ExecuteScalar(strTblName, System.Data.CommandType.Text, new[] { new SqlParameter("@Number", strNewNumber) }).ToInt() == 0;
                 seqNumber++;
             }
             // The loop increments after every check, so StartNumber ends one past the number

@@ -81,7 +81,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             {
                 try
                 {
-                    var oldPassword = Cryptographer.Cryptographer.Decrypt(model.Password);
+                    var oldPassword = Cryptographer.Decrypt(model.Password);
                     if (oldPassword == password) return true;
                 }
                 catch (Exception) { }

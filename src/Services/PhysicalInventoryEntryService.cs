@@ -112,27 +112,27 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 return 0;
             }
 
-            if (model.Check().NotNull())
+            if (model.NotNull())
             {
                 this.CheckUniqueConstraint(model);
             }
 
-            if (model.Store.Check().NotNull())
+            if (model.Store.NotNull())
             {
                 this.CheckUniqueConstraint(model.Store);
             }
 
-            if (model.PhysicalInventory.Check().NotNull())
+            if (model.PhysicalInventory.NotNull())
             {
                 this.CheckUniqueConstraint(model.PhysicalInventory);
             }
 
-            if (model.ReasonCode.Check().NotNull())
+            if (model.ReasonCode.NotNull())
             {
                 this.CheckUniqueConstraint(model.ReasonCode);
             }
 
-            if (model.Item.Check().NotNull())
+            if (model.Item.NotNull())
             {
                 this.CheckUniqueConstraint(model.Item);
             }
@@ -212,27 +212,27 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 return 0;
             }
 
-            if (model.Check().NotNull())
+            if (model.NotNull())
             {
                 this.CheckUniqueConstraint(model, false);
             }
 
-            if (model.Store.Check().NotNull())
+            if (model.Store.NotNull())
             {
                 this.CheckUniqueConstraint(model.Store);
             }
 
-            if (model.PhysicalInventory.Check().NotNull())
+            if (model.PhysicalInventory.NotNull())
             {
                 this.CheckUniqueConstraint(model.PhysicalInventory);
             }
 
-            if (model.ReasonCode.Check().NotNull())
+            if (model.ReasonCode.NotNull())
             {
                 this.CheckUniqueConstraint(model.ReasonCode);
             }
 
-            if (model.Item.Check().NotNull())
+            if (model.Item.NotNull())
             {
                 this.CheckUniqueConstraint(model.Item);
             }
@@ -241,19 +241,19 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 
             // Unlike Create, attached related records are updated in place, not inserted, so their
             // ids must already exist. They are written before the entry itself.
-            if (model.Store.Check().NotNull())
+            if (model.Store.NotNull())
             {
                 this.Modify(model.Store);
             }
-            if (model.PhysicalInventory.Check().NotNull())
+            if (model.PhysicalInventory.NotNull())
             {
                 this.Modify(model.PhysicalInventory);
             }
-            if (model.ReasonCode.Check().NotNull())
+            if (model.ReasonCode.NotNull())
             {
                 this.Modify(model.ReasonCode);
             }
-            if (model.Item.Check().NotNull())
+            if (model.Item.NotNull())
             {
                 this.Modify(model.Item);
             }
@@ -287,7 +287,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             // cancels.
             var model = this.GetBy<PhysicalInventoryEntryModel>(strSQL, new { __p1 = id });
 
-            if (model.IsNotNull())
+            if (model.NotNull() && model.Count > 0)
             {
                 if (Event_DeleteBefore != null)
                 {

@@ -1017,7 +1017,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
         /// </summary>
         private bool IsPurchaseOrder(POType poType)
         {
-            return poType == POType.Purchase || poType == POType.PurchaseOrderGeneratedFromCentral;
+            return poType == POType.PurchaseOrder || poType == POType.PurchaseOrderGeneratedFromCentral;
         }
 
         #endregion

@@ -56,11 +56,11 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             var ret = GetById<QuantityDiscountModel>(id);
             // includedObjects is a params array, so a call that omits it passes an empty array;
             // Items is then left as loaded and no item query runs.
-            if (ret != null && includedObjects.Contains(RelatedQuantityDiscount.Item))
+            if (ret != null && includedObjects.Contains(RelatedQuantityDiscount.Items))
             {
                 // Items are fetched by matching the discount's Id against the QuantityDiscountID
                 // column.
-                ret.Items = this.GetBy<ItemModel>(new[] {ret.Id},"QuantityDiscountID");
+                ret.Items = this.GetBy<ItemModel, int>(new[] {ret.Id},"QuantityDiscountID");
             }
             return ret;
         }
@@ -76,9 +76,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
         public async Task<QuantityDiscountModel> GetAsync(int id, params RelatedQuantityDiscount[] includedObjects)
         {
             var ret = await GetByIdAsync<QuantityDiscountModel>(id);
-            if (ret != null && includedObjects.Contains(RelatedQuantityDiscount.Item))
+            if (ret != null && includedObjects.Contains(RelatedQuantityDiscount.Items))
             {
-                ret.Items = await this.GetByAsync<ItemModel>(new[] {ret.Id},"QuantityDiscountID");
+                ret.Items = await this.GetByAsync<ItemModel, int>(new[] {ret.Id},"QuantityDiscountID");
             }
             return ret;
         }
@@ -107,10 +107,10 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             // The count guard skips the item query when no discount matched. Otherwise all items
             // come from one query and are split in memory: for discounts 3 and 7, one query loads
             // both sets, and discount 3 keeps only items whose QuantityDiscountId is 3.
-            if (ret != null && ret.Count() > 0 && includedObjects.Contains(RelatedQuantityDiscount.Item))
+            if (ret != null && ret.Count() > 0 && includedObjects.Contains(RelatedQuantityDiscount.Items))
             {
                 IList<ItemModel> relatedItems = null;
-                relatedItems = this.GetBy<ItemModel>(ret.Select(f=> f.Id),"QuantityDiscountID");
+                relatedItems = this.GetBy<ItemModel, int>(ret.Select(f=> f.Id),"QuantityDiscountID");
 
                 foreach (var model in ret)
                 {
@@ -142,9 +142,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                         .SelectCommand<QuantityDiscountModel>(
                             "Description LIKE @Description"),
                     new {Description = criteriaSearch}, CommandType.Text);
-            if (ret != null && ret.Count() > 0 && includedObjects.Contains(RelatedQuantityDiscount.Item))
+            if (ret != null && ret.Count() > 0 && includedObjects.Contains(RelatedQuantityDiscount.Items))
             {
-                var relatedItems = await this.GetByAsync<ItemModel>(ret.Select(f=> f.Id),"QuantityDiscountID");
+                var relatedItems = await this.GetByAsync<ItemModel, int>(ret.Select(f=> f.Id),"QuantityDiscountID");
 
                 foreach (var model in ret)
                 {

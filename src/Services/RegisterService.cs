@@ -245,12 +245,12 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 
             if (model.NotNull())
             {
-                _ = CheckUniqueConstraint(model, isInsert: true);
+                _ = CheckUniqueConstraint(model, insertCase: true);
             }
 
             if (model.Store.NotNull())
             {
-                _ = CheckUniqueConstraint(model.Store, isInsert: true);
+                _ = CheckUniqueConstraint(model.Store, insertCase: true);
             }
 
             var uow = _dataContext.CreateUnitOfWork();
@@ -271,7 +271,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             }
 
             // Store, register and extended rows are saved together through this one unit of work.
-            _ = uow.SaveChanges();
+            uow.SaveChanges();
 
             // Fired Event_Created event.
             Event_Created?.Invoke(model, null);
@@ -302,12 +302,12 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 
             if (model.NotNull())
             {
-                _ = await CheckUniqueConstraintAsync(model, isInsert: true);
+                _ = await CheckUniqueConstraintAsync(model, insertCase: true);
             }
 
             if (model.Store.NotNull())
             {
-                _ = await CheckUniqueConstraintAsync(model.Store, isInsert: true);
+                _ = await CheckUniqueConstraintAsync(model.Store, insertCase: true);
             }
 
             var uow = _dataContext.CreateUnitOfWork();
@@ -327,7 +327,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 await AddRangeAsync(model.RegisterExts);
             }
 
-            _ = uow.SaveChanges();
+            uow.SaveChanges();
 
             // Fired Event_Created event.
             Event_Created?.Invoke(model, null);
@@ -381,7 +381,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             }
 
             var result = Modify(model);
-            _ = uow.SaveChanges();
+            uow.SaveChanges();
 
             // Fired Event_Updated event.
             Event_Updated?.Invoke(model, null);
@@ -433,7 +433,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             // Only this result is returned, so changes to the store or extended rows are not
             // counted.
             var result = await ModifyAsync(model);
-            _ = uow.SaveChanges();
+            uow.SaveChanges();
 
             // Fired Event_Updated event.
             Event_Updated?.Invoke(model, null);
@@ -478,7 +478,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 
                 var uow = _dataContext.CreateUnitOfWork();
                 result = Remove(model);
-                _ = uow.SaveChanges();
+                uow.SaveChanges();
 
                 // Fired Event_Deleted event.
                 Event_Deleted?.Invoke(model, null);
@@ -523,7 +523,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 
                 var uow = _dataContext.CreateUnitOfWork();
                 result = await RemoveAsync(model);
-                _ = uow.SaveChanges();
+                uow.SaveChanges();
 
                 // Fired Event_Deleted event.
                 Event_Deleted?.Invoke(model, null);
@@ -581,7 +581,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             // All matched registers are removed in one unit of work, so either all are saved or
             // none are.
             result = RemoveRange(models);
-            _ = uow.SaveChanges();
+            uow.SaveChanges();
 
             // Fired Event_Deleted event.
             Event_Deleted?.Invoke(models, null);
@@ -633,7 +633,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             var uow = _dataContext.CreateUnitOfWork();
             // Removes every register sharing the number and returns their count.
             var result = await RemoveRangeAsync(models);
-            _ = uow.SaveChanges();
+            uow.SaveChanges();
 
             // Fired Event_Deleted event.
             Event_Deleted?.Invoke(models, null);

@@ -253,12 +253,12 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             // Check unique constraint
             if (Check.NotNull(model))
             {
-                CheckUniqueConstraint(model, isInsert: false);
+                CheckUniqueConstraint(model, insertCase: false);
             }
 
             if (Check.NotNull(model.Store))
             {
-                CheckUniqueConstraint(model.Store, isInsert: false);
+                CheckUniqueConstraint(model.Store, insertCase: false);
             }
 
             var uow = _dataContext.CreateUnitOfWork();
@@ -308,12 +308,12 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             // Check unique constraint
             if (Check.NotNull(model))
             {
-                await CheckUniqueConstraintAsync(model, isInsert: false);
+                await CheckUniqueConstraintAsync(model, insertCase: false);
             }
 
             if (Check.NotNull(model.Store))
             {
-                await CheckUniqueConstraintAsync(model.Store, isInsert: false);
+                await CheckUniqueConstraintAsync(model.Store, insertCase: false);
             }
 
             var uow = _dataContext.CreateUnitOfWork();

@@ -429,7 +429,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             }
 
             // check model state
-            var state = ModelState(model);
+            dynamic state = ModelState(model);
             if (!state.IsValidIfNoThrowException)
             {
                 return false;

@@ -184,9 +184,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 return 0;
             // Check for Unique attributes
             if (model.Customer.NotNull())
-                CheckUniqueConstraint(model.Customer, isAdd: true);
+                CheckUniqueConstraint(model.Customer, insertCase: true);
             if (model.Store.NotNull())
-                CheckUniqueConstraint(model.Store, isAdd: true);
+                CheckUniqueConstraint(model.Store, insertCase: true);
 
             // Uniqueness is checked before the unit of work exists, so no write is queued until
             // those checks have run. Customer and Store are added before the ship-to because their
@@ -236,9 +236,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 return 0;
             // Checking Unique atrribute
             if (model.Customer.NotNull())
-                CheckUniqueConstraint(model.Customer, isAdd: false);
+                CheckUniqueConstraint(model.Customer, insertCase: false);
             if (model.Store.NotNull())
-                CheckUniqueConstraint(model.Store, isAdd: false);
+                CheckUniqueConstraint(model.Store, insertCase: false);
 
             // Related Customer and Store are modified in the same unit of work as the ship-to, so
             // one SaveChanges covers all three.
@@ -320,9 +320,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 return 0;
             // Checking Unique attributes
             if (model.Customer.NotNull())
-                await CheckUniqueConstraintAsync(model.Customer, isAdd: true);
+                await CheckUniqueConstraintAsync(model.Customer, insertCase: true);
             if (model.Store.NotNull())
-                await CheckUniqueConstraintAsync(model.Store, isAdd: true);
+                await CheckUniqueConstraintAsync(model.Store, insertCase: true);
 
             // Related rows are added first, so their awaited keys are in place before the ship-to
             // is added.
@@ -360,9 +360,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 return 0;
             // Checking Unique attributes
             if (model.Customer.NotNull())
-                await CheckUniqueConstraintAsync(model.Customer, isAdd: false);
+                await CheckUniqueConstraintAsync(model.Customer, insertCase: false);
             if (model.Store.NotNull())
-                await CheckUniqueConstraintAsync(model.Store, isAdd: false);
+                await CheckUniqueConstraintAsync(model.Store, insertCase: false);
 
             // Customer and Store are modified before the ship-to, all in this unit of work.
             IUnitOfWork uow = _dataContext.CreateUnitOfWork();

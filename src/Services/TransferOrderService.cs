@@ -57,7 +57,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
         /// </summary>
         private bool IsTransferOrder(POType poType)
         {
-            return poType != POType.PurchaseOrderFromSupplier
+            return poType != POType.PurchaseOrder
                 && poType != POType.PurchaseOrderGeneratedFromCentral;
         }
 
@@ -386,23 +386,23 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 
             if (model.NotNull())
             {
-                CheckUniqueConstraint(model, isInsert: true);
+                CheckUniqueConstraint(model, insertCase: true);
             }
             if (model.PODOrder.NotNull())
             {
-                CheckUniqueConstraint(model.PODOrder, isInsert: true);
+                CheckUniqueConstraint(model.PODOrder, insertCase: true);
             }
             if (model.Store.NotNull())
             {
-                CheckUniqueConstraint(model.Store, isInsert: true);
+                CheckUniqueConstraint(model.Store, insertCase: true);
             }
             if (model.Supplier.NotNull())
             {
-                CheckUniqueConstraint(model.Supplier, isInsert: true);
+                CheckUniqueConstraint(model.Supplier, insertCase: true);
             }
             if (model.Currency.NotNull())
             {
-                CheckUniqueConstraint(model.Currency, isInsert: true);
+                CheckUniqueConstraint(model.Currency, insertCase: true);
             }
 
             var unitOfWork = _dataContext.CreateUnitOfWork();
@@ -479,23 +479,23 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 
             if (model.NotNull())
             {
-                CheckUniqueConstraint(model, isInsert: false);
+                CheckUniqueConstraint(model, insertCase: false);
             }
             if (model.PODOrder.NotNull())
             {
-                CheckUniqueConstraint(model.PODOrder, isInsert: false);
+                CheckUniqueConstraint(model.PODOrder, insertCase: false);
             }
             if (model.Store.NotNull())
             {
-                CheckUniqueConstraint(model.Store, isInsert: false);
+                CheckUniqueConstraint(model.Store, insertCase: false);
             }
             if (model.Supplier.NotNull())
             {
-                CheckUniqueConstraint(model.Supplier, isInsert: false);
+                CheckUniqueConstraint(model.Supplier, insertCase: false);
             }
             if (model.Currency.NotNull())
             {
-                CheckUniqueConstraint(model.Currency, isInsert: false);
+                CheckUniqueConstraint(model.Currency, insertCase: false);
             }
 
             var unitOfWork = _dataContext.CreateUnitOfWork();
