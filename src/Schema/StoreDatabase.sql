@@ -1897,3 +1897,57 @@ CREATE TABLE [dbo].[VoucherEntry] (
     CONSTRAINT [PK_VoucherEntry] PRIMARY KEY ([ID])
 )
 GO
+
+-- A/R amounts. An entry's first detail row (AppliedEntryID = 0) holds its original amount; application
+-- rows (AppliedEntryID = the other entry) are booked on the entry too, so the sum of all its rows is what is left.
+-- fnAR_LedgerAmount: original amount of one ledger entry (its detail rows with AppliedEntryID = 0), posted up to @Date (NULL = all).
+CREATE FUNCTION [dbo].[fnAR_LedgerAmount] (@LedgerEntryID int, @Date datetime) RETURNS TABLE AS RETURN (SELECT COALESCE(SUM(D.[Amount]), 0) AS [Amount], COALESCE(SUM(D.[AmountLCY]), 0) AS [AmountLCY], COALESCE(SUM(D.[AmountACY]), 0) AS [AmountACY]
+    FROM [dbo].[AR_LedgerEntryDetail] AS D
+    WHERE D.[LedgerEntryID] = @LedgerEntryID AND D.[AppliedEntryID] = 0 AND (@Date IS NULL OR D.[PostingDate] <= @Date))
+GO
+
+-- fnAR_LedgerBalance: remaining balance of one ledger entry (all its detail rows), posted up to @Date (NULL = all).
+CREATE FUNCTION [dbo].[fnAR_LedgerBalance] (@LedgerEntryID int, @Date datetime) RETURNS TABLE AS RETURN (SELECT COALESCE(SUM(D.[Amount]), 0) AS [Amount], COALESCE(SUM(D.[AmountLCY]), 0) AS [AmountLCY], COALESCE(SUM(D.[AmountACY]), 0) AS [AmountACY]
+    FROM [dbo].[AR_LedgerEntryDetail] AS D
+    WHERE D.[LedgerEntryID] = @LedgerEntryID AND (@Date IS NULL OR D.[PostingDate] <= @Date))
+GO
+
+-- AR_AccountBalance: per A/R account, the balance of the ledger entries billed to it (AccountID); 0 when it has none.
+CREATE VIEW [dbo].[AR_AccountBalance] AS SELECT A.[ID], A.[Number], COALESCE(SUM(D.[Amount]), 0) AS [Amount], COALESCE(SUM(D.[AmountLCY]), 0) AS [AmountLCY]
+    FROM [dbo].[AR_Account] AS A
+    LEFT JOIN [dbo].[AR_LedgerEntry] AS E ON E.[AccountID] = A.[ID]
+    LEFT JOIN [dbo].[AR_LedgerEntryDetail] AS D ON D.[LedgerEntryID] = E.[ID]
+    GROUP BY A.[ID], A.[Number]
+GO
+
+-- AR_CustomerBalance: per A/R account, the balance of the ledger entries it incurred as customer (CustomerID), whoever is billed; 0 when none.
+CREATE VIEW [dbo].[AR_CustomerBalance] AS SELECT A.[ID], A.[Number], COALESCE(SUM(D.[Amount]), 0) AS [Amount], COALESCE(SUM(D.[AmountLCY]), 0) AS [AmountLCY]
+    FROM [dbo].[AR_Account] AS A
+    LEFT JOIN [dbo].[AR_LedgerEntry] AS E ON E.[CustomerID] = A.[ID]
+    LEFT JOIN [dbo].[AR_LedgerEntryDetail] AS D ON D.[LedgerEntryID] = E.[ID]
+    GROUP BY A.[ID], A.[Number]
+GO
+
+-- AR_AccountBalanceDue: per account, due date and posting date of the detail rows, the amount they add to the account's balance.
+CREATE VIEW [dbo].[AR_AccountBalanceDue] AS SELECT E.[AccountID] AS [ID], A.[Number], D.[DueDate], D.[PostingDate], SUM(D.[Amount]) AS [Amount], SUM(D.[AmountLCY]) AS [AmountLCY]
+    FROM [dbo].[AR_LedgerEntryDetail] AS D
+    INNER JOIN [dbo].[AR_LedgerEntry] AS E ON E.[ID] = D.[LedgerEntryID]
+    INNER JOIN [dbo].[AR_Account] AS A ON A.[ID] = E.[AccountID]
+    GROUP BY E.[AccountID], A.[Number], D.[DueDate], D.[PostingDate]
+GO
+
+-- AR_AccountNetChange: per account, ledger type and posting date, the change of the account's balance.
+CREATE VIEW [dbo].[AR_AccountNetChange] AS SELECT E.[AccountID] AS [ID], A.[Number], E.[LedgerType], D.[PostingDate], SUM(D.[Amount]) AS [Amount], SUM(D.[AmountLCY]) AS [AmountLCY]
+    FROM [dbo].[AR_LedgerEntryDetail] AS D
+    INNER JOIN [dbo].[AR_LedgerEntry] AS E ON E.[ID] = D.[LedgerEntryID]
+    INNER JOIN [dbo].[AR_Account] AS A ON A.[ID] = E.[AccountID]
+    GROUP BY E.[AccountID], A.[Number], E.[LedgerType], D.[PostingDate]
+GO
+
+-- AR_CustomerNetChange: per account as customer (CustomerID) and posting date, the change of its customer balance.
+CREATE VIEW [dbo].[AR_CustomerNetChange] AS SELECT E.[CustomerID] AS [ID], A.[Number], D.[PostingDate], SUM(D.[Amount]) AS [Amount], SUM(D.[AmountLCY]) AS [AmountLCY]
+    FROM [dbo].[AR_LedgerEntryDetail] AS D
+    INNER JOIN [dbo].[AR_LedgerEntry] AS E ON E.[ID] = D.[LedgerEntryID]
+    INNER JOIN [dbo].[AR_Account] AS A ON A.[ID] = E.[CustomerID]
+    GROUP BY E.[CustomerID], A.[Number], D.[PostingDate]
+GO
