@@ -249,10 +249,13 @@ namespace MELDADEX.Store.Core.EntityFramework
 
             fs = File.Create(sFilePath);
 
-            FileSecurity fileSecurity = new FileInfo(sFilePath).GetAccessControl();
-            SecurityIdentifier localUsers = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
-            fileSecurity.AddAccessRule(new FileSystemAccessRule(localUsers, FileSystemRights.FullControl, AccessControlType.Allow));
-            new FileInfo(sFilePath).SetAccessControl(fileSecurity);
+            if (OperatingSystem.IsWindows())
+            {
+                FileSecurity fileSecurity = new FileInfo(sFilePath).GetAccessControl();
+                SecurityIdentifier localUsers = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
+                fileSecurity.AddAccessRule(new FileSystemAccessRule(localUsers, FileSystemRights.FullControl, AccessControlType.Allow));
+                new FileInfo(sFilePath).SetAccessControl(fileSecurity);
+            }
 
 
 
@@ -272,16 +275,19 @@ namespace MELDADEX.Store.Core.EntityFramework
                                    
             if (File.Exists(sFilePath))
             {
-                FileSecurity fileSecurity = new FileInfo(sFilePath).GetAccessControl();
-                SecurityIdentifier localUsers = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
-                fileSecurity.GetAccessRules(true, true, typeof(NTAccount));
-                try
+                if (OperatingSystem.IsWindows())
                 {
-                    fileSecurity.AddAccessRule(new FileSystemAccessRule(localUsers, FileSystemRights.FullControl, AccessControlType.Allow));
-                    new FileInfo(sFilePath).SetAccessControl(fileSecurity);
-                }
-                catch (Exception)
-                {
+                    FileSecurity fileSecurity = new FileInfo(sFilePath).GetAccessControl();
+                    SecurityIdentifier localUsers = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
+                    fileSecurity.GetAccessRules(true, true, typeof(NTAccount));
+                    try
+                    {
+                        fileSecurity.AddAccessRule(new FileSystemAccessRule(localUsers, FileSystemRights.FullControl, AccessControlType.Allow));
+                        new FileInfo(sFilePath).SetAccessControl(fileSecurity);
+                    }
+                    catch (Exception)
+                    {
+                    }
                 }
             }
         }
