@@ -1,3 +1,5 @@
+using System;
+using System.Security.Cryptography;
 using MELDADEX.Central.Models.Cryptographer;
 using Xunit;
 
@@ -22,6 +24,19 @@ namespace MELDADEX.Store.Core.EntityFramework.Tests
 
             Assert.NotEqual("central-secret", cipher);
             Assert.Equal("central-secret", CryptographerCentral.Decrypt(cipher));
+        }
+
+        [Fact]
+        public void CryptographerCentralProtectUnprotectRoundTrip()
+        {
+            var cipher = CryptographerCentral.Protect("central-secret");
+
+            Assert.NotEqual("central-secret", cipher);
+            Assert.Equal("central-secret", CryptographerCentral.Unprotect(cipher));
+
+            var altered = Convert.FromBase64String(cipher);
+            altered[altered.Length - 1] ^= 1;
+            Assert.ThrowsAny<CryptographicException>(() => CryptographerCentral.Unprotect(Convert.ToBase64String(altered)));
         }
 
         [Fact]
