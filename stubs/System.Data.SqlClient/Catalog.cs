@@ -155,7 +155,8 @@ namespace System.Data.SqlClient
                     if (defSql != null) def += " DEFAULT (" + defSql + ")";
                     else if (ty.Name == "timestamp") def += " DEFAULT (randomblob(8))";
                     var check = ty.CheckExpr(q);
-                    if (check != null) def += " CONSTRAINT " + Tok.Q(name + "." + col + ": value does not fit " + ty.Name).Text + " CHECK (" + q + " IS NULL OR (" + check + "))";
+                    string message = ty.Name == "timestamp" ? ": cannot insert or update an explicit value into a timestamp column" : ": value does not fit " + ty.Name;
+                    if (check != null) def += " CONSTRAINT " + Tok.Q(name + "." + col + message).Text + " CHECK (" + q + " IS NULL OR (" + check + "))";
                 }
                 defs.Add(def);
                 rows.Add(new object[] { name, col, colNames.Count, ty.DataType, ty.CharMaxLength, ty.NumericPrecision, ty.NumericScale,

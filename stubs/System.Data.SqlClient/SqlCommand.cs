@@ -468,7 +468,8 @@ namespace System.Data.SqlClient
         void Hints(List<Tok> original, int selectIdx, string[] names, Type[] hints)
         {
             var shape = SelectShape.Parse(original, selectIdx, null);
-            var types = new TypeInference(ColumnType, ParameterType).ItemTypes(shape);
+            var inference = new TypeInference(ColumnType, ParameterType);
+            var types = inference.ItemTypes(shape);
             if (!shape.HasStar && shape.Exprs.Count == names.Length)
             {
                 for (int i = 0; i < names.Length; i++)
@@ -482,6 +483,7 @@ namespace System.Data.SqlClient
             {
                 int k = shape.Names.FindIndex(x => x != null && x.Equals(names[i], StringComparison.OrdinalIgnoreCase));
                 if (k >= 0) hints[i] = types[k];
+                else if (shape.HasStar) hints[i] = inference.Column(null, names[i], shape);   // a column of a view or function under *
             }
         }
 

@@ -234,7 +234,7 @@ namespace System.Data.SqlClient
             return null;
         }
 
-        Type Column(string qualifier, string column, SelectShape scope)
+        public Type Column(string qualifier, string column, SelectShape scope)
         {
             for (var s = scope; s != null; s = s.Parent)
             {

@@ -86,6 +86,7 @@ namespace System.Data.SqlClient
                 case "decimal": case "numeric": case "money": case "smallmoney": case "float": case "real": return $"typeof({col}) IN ('real', 'integer')";
                 case "datetime": case "datetime2": case "smalldatetime": case "date": return $"julianday({col}) IS NOT NULL";
                 case "uniqueidentifier": return $"{col} GLOB '????????-????-????-????-????????????'";
+                case "timestamp": return $"typeof({col}) = 'blob'";
                 case "nvarchar": case "varchar": case "nchar": case "char": case "varbinary": case "binary":
                     return Length > 0 ? $"length({col}) <= {Length}" : null;
                 default: return null;
