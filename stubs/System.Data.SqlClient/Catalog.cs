@@ -1,5 +1,5 @@
 // Part of the SQL Server stand-in over SQLite (stubs/System.Data.SqlClient), not the real SqlClient.
-// DDL: CREATE TABLE / VIEW / FUNCTION / INDEX, DROP, ALTER, and the stand-in's catalogue, kept in the
+// DDL: CREATE TABLE / VIEW / FUNCTION, DROP, and the stand-in's catalogue, kept in the
 // database file (so every later connection sees it): the declared T-SQL type, default constraint
 // (name and definition text as written) and position of each column of each table, view and inline
 // function, and the parameters and body of each inline table-valued function.
@@ -39,18 +39,12 @@ namespace System.Data.SqlClient
     {
         void Create(List<Tok> s)
         {
-            int i = 1;
-            if (s[i].Is("OR") && s[i + 1].Is("ALTER")) i += 2;
-            bool unique = false;
-            if (s[i].Is("UNIQUE")) { unique = true; i++; }
-            if (s[i].IsAny("CLUSTERED", "NONCLUSTERED")) i++;
-            switch (s[i].Text.ToUpperInvariant())
+            switch (s[1].Text.ToUpperInvariant())
             {
-                case "TABLE": CreateTable(s, i + 1); break;
-                case "VIEW": CreateView(s, i + 1, i > 1); break;
-                case "FUNCTION": CreateFunction(s, i + 1, i > 1); break;
-                case "INDEX": CreateIndex(s, i + 1, unique); break;
-                default: throw TSql.Err("The SQL Server stand-in does not support CREATE " + s[i].Text + ".");
+                case "TABLE": CreateTable(s, 2); break;
+                case "VIEW": CreateView(s, 2); break;
+                case "FUNCTION": CreateFunction(s, 2); break;
+                default: throw TSql.Err("The SQL Server stand-in does not support CREATE " + s[1].Text + ".");
             }
         }
 
@@ -101,12 +95,6 @@ namespace System.Data.SqlClient
                 }
                 string col = d[k++].Name;
                 colNames.Add(col);
-                if (d[k].Is("AS"))   // computed column
-                {
-                    defs.Add(Tok.Q(col).Text + " GENERATED ALWAYS AS (" + TSql.Emit(_rewriter.Rewrite(d.GetRange(k + 1, d.Count - k - 1))) + ") VIRTUAL");
-                    rows.Add(new object[] { name, col, colNames.Count, null, null, null, null, "YES", 0L, null, null });
-                    continue;
-                }
                 var ty = TSqlType.Parse(d, ref k);
                 bool notNull = false, isIdentity = false, colPk = false, colUnique = false;
                 string defName = null, defText = null, defSql = null, pendingName = null;
@@ -211,19 +199,18 @@ namespace System.Data.SqlClient
             SaveColumns(type, rows);
         }
 
-        void CreateView(List<Tok> s, int i, bool replace)
+        void CreateView(List<Tok> s, int i)
         {
             var name = ObjectName(s, ref i).Name;
             int asIdx = TSql.Find(s, i, "AS");
             var body = s.GetRange(asIdx + 1, s.Count - asIdx - 1);
-            if (replace) DropObject("VIEW", name, true);
             var sql = TSql.Emit(_rewriter.Rewrite(body));
             Exec("CREATE VIEW main." + Tok.Q(name).Text + " AS " + sql);
             SaveResultColumns(name, "V", "SELECT * FROM main." + Tok.Q(name).Text, body);
         }
 
         /// <summary>CREATE FUNCTION name (@p type, ...) RETURNS TABLE AS RETURN (SELECT ...): kept in the catalogue, expanded where used.</summary>
-        void CreateFunction(List<Tok> s, int i, bool replace)
+        void CreateFunction(List<Tok> s, int i)
         {
             var name = ObjectName(s, ref i).Name;
             if (s[i].Kind != TokKind.LParen) throw TSql.Err("Incorrect syntax near '" + s[i].Text + "'.");
@@ -244,8 +231,7 @@ namespace System.Data.SqlClient
             var body = s.GetRange(r + 1, s.Count - r - 1);
             while (body[0].Kind == TokKind.LParen && TSql.Close(body, 0) == body.Count - 1) body = body.GetRange(1, body.Count - 2);
             fn.Body = _text.Substring(body[0].Pos, body[body.Count - 1].End - body[0].Pos);
-            if (replace) DropObject("FUNCTION", name, true);
-            else if (Function(name) != null) throw TSql.Err("There is already an object named '" + name + "' in the database.");
+            if (Function(name) != null) throw TSql.Err("There is already an object named '" + name + "' in the database.");
             using (var c = NewCommand("INSERT INTO main.__stand_in_functions (name, parameters, body) VALUES ($n, $p, $b)"))
             {
                 c.Parameters.AddWithValue("$n", name);
@@ -264,33 +250,12 @@ namespace System.Data.SqlClient
 
         static object TypeSample(Type t) => t == typeof(string) ? "" : t == typeof(byte[]) ? new byte[0] : Activator.CreateInstance(t);
 
-        void CreateIndex(List<Tok> s, int i, bool unique)
-        {
-            var index = s[i++].Name;
-            if (!s[i].Is("ON")) throw TSql.Err("Incorrect syntax near '" + s[i].Text + "'.");
-            i++;
-            var table = ObjectName(s, ref i);
-            int close = TSql.Close(s, i);
-            var cols = TSql.Emit(s.GetRange(i, close - i + 1));
-            string where = "";
-            int w = TSql.Find(s, close + 1, "WHERE");
-            if (w >= 0)
-            {
-                int end = TSql.Find(s, w + 1, "WITH", "ON");
-                where = " " + TSql.Emit(_rewriter.Rewrite(s.GetRange(w, (end < 0 ? s.Count : end) - w)));
-            }
-            string target = table.Kind == TokKind.Temp ? "temp." + Tok.Q(table.Text + "$" + index).Text : "main." + Tok.Q(table.Name + "$" + index).Text;
-            string on = table.Kind == TokKind.Temp ? Tok.Q(table.Text).Text : Tok.Q(table.Name).Text;
-            Exec("CREATE " + (unique ? "UNIQUE " : "") + "INDEX " + target + " ON " + on + " " + cols + where);
-        }
-
         void Drop(List<Tok> s)
         {
             string kind = s[1].Text.ToUpperInvariant();
             int i = 2;
             bool ifExists = false;
             if (s[i].Is("IF") && s[i + 1].Is("EXISTS")) { ifExists = true; i += 2; }
-            if (kind == "INDEX") throw TSql.Err("The SQL Server stand-in does not support DROP INDEX.");
             foreach (var part in TSql.SplitCommas(s, i, s.Count))
             {
                 int k = 0;
@@ -316,14 +281,6 @@ namespace System.Data.SqlClient
                 Exec("DROP " + kind + (ifExists ? " IF EXISTS " : " ") + "main." + Tok.Q(name).Text);
             else throw TSql.Err("The SQL Server stand-in does not support DROP " + kind + ".");
             Exec("DELETE FROM main.__stand_in_columns WHERE object_name = " + Tok.S(name).Text);
-        }
-
-        /// <summary>ALTER TABLE ... ADD/CHECK/NOCHECK CONSTRAINT for foreign keys and checks: the stand-in keeps none of them.</summary>
-        void Alter(List<Tok> s)
-        {
-            if (s[1].Is("TABLE") && (TSql.Find(s, 2, "FOREIGN") >= 0 || TSql.Find(s, 2, "CHECK", "NOCHECK") >= 0) && TSql.Find(s, 2, "DEFAULT") < 0) return;
-            if (s[1].IsAny("VIEW", "FUNCTION")) { var c = new List<Tok>(s); c[0] = Tok.W("CREATE"); c.Insert(1, Tok.W("OR")); c.Insert(2, Tok.W("ALTER")); Create(c); return; }
-            throw TSql.Err("The SQL Server stand-in does not support this ALTER statement: " + TSql.Emit(s.Take(6)) + " ...");
         }
 
         // ---- catalogue look-ups ----

@@ -68,7 +68,6 @@ namespace System.Data.SqlClient
             }
         }
 
-        public void Close() { }
         void IDisposable.Dispose() { }
     }
 }

@@ -15,7 +15,6 @@ namespace System.Data.SqlClient
         SqlConnection _connection;
         readonly SqlParameterCollection _parameters = new SqlParameterCollection();
 
-        public SqlCommand() { }
         public SqlCommand(string cmdText, SqlConnection connection) { CommandText = cmdText; _connection = connection; }
         public SqlCommand(string cmdText, SqlConnection connection, SqlTransaction transaction) : this(cmdText, connection) { Transaction = transaction; }
 
@@ -139,9 +138,6 @@ namespace System.Data.SqlClient
                 case "IF": If(s); break;
                 case "CREATE": Create(s); break;
                 case "DROP": Drop(s); break;
-                case "ALTER": Alter(s); break;
-                case "TRUNCATE": Count(NonQuery(R("DELETE FROM"), _rewriter.Rewrite(s.GetRange(2, s.Count - 2)))); break;
-                case "SET": case "USE": case "PRINT": break;
                 default: throw TSql.Err("Incorrect syntax near '" + s[0].Text + "'.");
             }
         }
@@ -367,7 +363,7 @@ namespace System.Data.SqlClient
             {
                 if (s[i].Kind == TokKind.LParen) depth++;
                 else if (s[i].Kind == TokKind.RParen) depth--;
-                else if (depth == 0 && s[i].IsAny("SELECT", "INSERT", "UPDATE", "DELETE", "CREATE", "DROP", "ALTER", "TRUNCATE", "DECLARE", "PRINT", "SET")) body = i;
+                else if (depth == 0 && s[i].IsAny("SELECT", "INSERT", "UPDATE", "DELETE", "CREATE", "DROP", "DECLARE")) body = i;
             }
             if (body < 0) throw TSql.Err("Incorrect syntax near 'IF'.");
             if (TSql.Find(s, body, "ELSE") >= 0) throw TSql.Err("The stand-in does not support IF ... ELSE.");

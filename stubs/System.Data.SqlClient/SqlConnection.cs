@@ -16,7 +16,6 @@ namespace System.Data.SqlClient
         SqliteConnection _db;
         internal SqlTransaction CurrentTransaction;
 
-        public SqlConnection() { }
         public SqlConnection(string connectionString) { _connectionString = connectionString; }
 
         public override string ConnectionString

@@ -26,14 +26,12 @@ namespace System.Data.SqlClient
         }
 
         public const string Now = "(strftime('%Y-%m-%d %H:%M:%f', 'now', 'localtime') || '0000')";
-        public const string UtcNow = "(strftime('%Y-%m-%d %H:%M:%f', 'now') || '0000')";
         public const string NewGuid = "(hex(randomblob(4)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(6)))";
 
         // Catalogue views, as derived tables over the stand-in's catalogue (see Catalog.cs).
         static readonly Dictionary<string, string> CatalogViews = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
         {
             ["INFORMATION_SCHEMA.VIEWS"] = "(SELECT 'dbo' AS TABLE_SCHEMA, name COLLATE NOCASE AS TABLE_NAME, sql AS VIEW_DEFINITION FROM main.sqlite_master WHERE type = 'view')",
-            ["INFORMATION_SCHEMA.TABLES"] = "(SELECT 'dbo' AS TABLE_SCHEMA, name COLLATE NOCASE AS TABLE_NAME, CASE type WHEN 'view' THEN 'VIEW' ELSE 'BASE TABLE' END AS TABLE_TYPE FROM main.sqlite_master WHERE type IN ('table', 'view') AND name NOT LIKE 'sqlite!_%' ESCAPE '!' AND name NOT LIKE '!_!_stand!_in!_%' ESCAPE '!')",
             ["INFORMATION_SCHEMA.COLUMNS"] = "(SELECT 'dbo' AS TABLE_SCHEMA, object_name AS TABLE_NAME, column_name AS COLUMN_NAME, ordinal AS ORDINAL_POSITION, default_definition AS COLUMN_DEFAULT, is_nullable AS IS_NULLABLE, data_type AS DATA_TYPE, char_max_length AS CHARACTER_MAXIMUM_LENGTH, numeric_precision AS NUMERIC_PRECISION, numeric_scale AS NUMERIC_SCALE FROM main.__stand_in_columns WHERE object_type IN ('U', 'V'))",
             ["sys.default_constraints"] = "(SELECT default_name AS name, object_name AS parent_object_id, ordinal AS parent_column_id, default_definition AS definition FROM main.__stand_in_columns WHERE default_definition IS NOT NULL)",
             ["sys.objects"] = "(SELECT DISTINCT object_name AS object_id, object_name AS name, object_type AS type FROM main.__stand_in_columns)",
@@ -138,7 +136,7 @@ namespace System.Data.SqlClient
                 if (x.Kind == TokKind.Temp) { o.Add(Tok.R("temp." + Tok.Q(x.Text).Text)); continue; }
                 if (x.Kind == TokKind.Var)
                 {
-                    if (x.Is("@@IDENTITY") || x.Text.Equals("@@IDENTITY", StringComparison.OrdinalIgnoreCase)) { o.Add(Tok.R("last_insert_rowid()")); continue; }
+                    if (x.Text.Equals("@@IDENTITY", StringComparison.OrdinalIgnoreCase)) { o.Add(Tok.R("last_insert_rowid()")); continue; }
                     if (x.Text.StartsWith("@@")) throw TSql.Err("The stand-in does not support " + x.Text + ".");
                     if (IsTableVar(x.Text)) { o.Add(Tok.R("temp." + Tok.Q(x.Text).Text)); continue; }
                     o.Add(x);
@@ -151,11 +149,8 @@ namespace System.Data.SqlClient
                     switch (fn)
                     {
                         case "ISNULL": o.Add(Tok.W("IFNULL")); continue;
-                        case "LEN": o.Add(Tok.W("length")); continue;
-                        case "GETDATE": case "SYSDATETIME": o.Add(Tok.R(Now)); i = close; continue;
-                        case "GETUTCDATE": o.Add(Tok.R(UtcNow)); i = close; continue;
+                        case "GETDATE": o.Add(Tok.R(Now)); i = close; continue;
                         case "NEWID": o.Add(Tok.R(NewGuid)); i = close; continue;
-                        case "SCOPE_IDENTITY": o.Add(Tok.R("last_insert_rowid()")); i = close; continue;
                         case "CAST":
                         {
                             int asIdx = TSql.Find(t, i + 2, "AS");

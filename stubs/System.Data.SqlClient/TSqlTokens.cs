@@ -123,12 +123,12 @@ namespace System.Data.SqlClient
 
         public static DbExceptionStandIn Err(string message) => new DbExceptionStandIn(message);
 
-        static readonly string[] Starters = { "SELECT", "INSERT", "UPDATE", "DELETE", "DECLARE", "IF", "CREATE", "DROP", "ALTER", "TRUNCATE", "USE", "PRINT" };
+        static readonly string[] Starters = { "SELECT", "INSERT", "UPDATE", "DELETE", "DECLARE", "IF", "CREATE", "DROP" };
 
         /// <summary>
         /// Cuts a batch into statements: at ';' and, as T-SQL allows statements without semicolons,
         /// before each statement keyword at depth 0 that cannot continue the current statement.
-        /// CREATE VIEW / FUNCTION / PROCEDURE / TRIGGER take the rest of the batch, as in T-SQL.
+        /// CREATE VIEW / FUNCTION take the rest of the batch, as in T-SQL.
         /// </summary>
         public static List<List<Tok>> SplitStatements(List<Tok> toks)
         {
@@ -159,7 +159,7 @@ namespace System.Data.SqlClient
                 }
                 if (depth == 0 && first0() && t.Is("VALUES")) insertHasSource = true;
                 cur.Add(t);
-                if (cur.Count == 2 && cur[0].IsAny("CREATE", "ALTER") && cur[1].IsAny("VIEW", "FUNCTION", "PROCEDURE", "PROC", "TRIGGER", "OR"))
+                if (cur.Count == 2 && cur[0].Is("CREATE") && cur[1].IsAny("VIEW", "FUNCTION"))
                     wholeBatch = true;
             }
             Flush();
