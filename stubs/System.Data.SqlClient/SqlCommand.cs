@@ -419,7 +419,19 @@ namespace System.Data.SqlClient
 
         static readonly DateTime MinSqlDate = new DateTime(1753, 1, 1);
 
-        /// <summary>Runs a row-returning statement; the first result set of the batch is kept, as SqlClient's reader shows it first.</summary>
+        /// <summary>
+        /// Runs a row-returning statement; the first result set of the batch is kept, as SqlClient's reader
+        /// shows it first. Each column's .NET type is, in this order:
+        /// 1. the T-SQL type of its SQLite declared type, when it has one (a table, view, temp table or table
+        ///    variable column named directly, also through views, derived tables and scalar sub-queries);
+        /// 2. else the type SQL Server gives the select-list expression, inferred from the T-SQL text
+        ///    (TypeInference: CAST/CONVERT target; SUM/AVG/MIN/MAX/ISNULL of a column -> that column's type;
+        ///    COALESCE, CASE and arithmetic -> highest by SQL Server's precedence; COUNT -> int; a column of a
+        ///    view or inline function -> its type in the catalogue; a parameter -> its value's type;
+        ///    integer literal -> int, decimal literal -> decimal);
+        /// 3. else by SQLite storage class: INTEGER -> Int32 when it fits, else Int64; REAL -> Decimal;
+        ///    TEXT -> String; BLOB -> byte[].
+        /// </summary>
         void Query(List<Tok> sql, List<Tok> original, int selectIdx)
         {
             using var c = Command(sql);
