@@ -111,7 +111,12 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                                 model.Kits = GetBy<KitModel, int>(new[] { model.Id }, "KitItemID");
                                 break;
                             }
-
+                        case RelatedItem.Substitutes:
+                            {
+                                model.Substitutes = GetBy<ItemModel.SubstituteModel, int>(new[] { model.Id }, "ItemID");
+                                model.SubstituteItems = model.Substitutes.Select(f => f.Item).ToList();
+                                break;
+                            }
                         case RelatedItem.SupplierLists:
                             {
                                 model.SupplierLists = GetBy<SuppliedItemModel, int>(new[] { model.Id }, "ItemId");
@@ -808,7 +813,12 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                                 model.Kits = await GetByAsync<KitModel, int>(new[] { model.Id }, "KitItemID");
                                 break;
                             }
-
+                        case RelatedItem.Substitutes:
+                            {
+                                model.Substitutes = await GetByAsync<ItemModel.SubstituteModel, int>(new[] { model.Id }, "ItemID");
+                                model.SubstituteItems = model.Substitutes.Select(f => f.Item).ToList();
+                                break;
+                            }
                         case RelatedItem.SupplierLists:
                             {
                                 model.SupplierLists = await GetByAsync<SuppliedItemModel, int>(new[] { model.Id }, "ItemId");
@@ -976,7 +986,16 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                                 }
                                 break;
                             }
-
+                        case RelatedItem.SupplierLists:
+                            {
+                                var data = await GetByAsync<SuppliedItemModel, int>(models.Select(f => f.Id).ToArray(), "ItemID");
+                                foreach (var model in models)
+                                {
+                                    model.SupplierLists = data.Where(f => f.ItemId == model.Id).ToList();
+                                    model.Suppliers = model.SupplierLists.Select(f => f.Supplier).ToList();
+                                }
+                                break;
+                            }
                     }
                 }
             }
