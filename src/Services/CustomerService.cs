@@ -460,11 +460,11 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 
             if (Check.NotNull(model)) await CheckUniqueConstraintAsync<CustomerModel>(model, false);
 
-            if (Check.NotNull(model.Cashier)) await CheckUniqueConstraintAsync<CashierModel>(model.Cashier, true);
+            if (Check.NotNull(model.Cashier)) await CheckUniqueConstraintAsync<CashierModel>(model.Cashier, false);
 
-            if (Check.NotNull(model.SalesRep)) await CheckUniqueConstraintAsync<SalesRepModel>(model.SalesRep, true);
+            if (Check.NotNull(model.SalesRep)) await CheckUniqueConstraintAsync<SalesRepModel>(model.SalesRep, false);
 
-            if (Check.NotNull(model.Store)) await CheckUniqueConstraintAsync<StoreModel>(model.Store, true);
+            if (Check.NotNull(model.Store)) await CheckUniqueConstraintAsync<StoreModel>(model.Store, false);
 
             var uow = _dataContext.CreateUnitOfWork();
 
