@@ -154,7 +154,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             // First - Create Reference key
             if (!model.Store.IsNullOrEmpty())
             {
-                Add(model.Store);
+                model.StoreId = Add(model.Store).ToInt();
             }
 
             //
@@ -211,7 +211,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             // First - Create Reference key
             if (!model.Store.IsNullOrEmpty())
             {
-                await AddAsync(model.Store);
+                model.StoreId = (await AddAsync(model.Store)).ToInt();
             }
 
             //
