@@ -368,9 +368,10 @@ namespace MELDADEX.Store.Core.EntityFramework.Models
         public StoreModel Store { get; set; }
 
         /// <summary>
-        /// Aliases live in their own table and point back to a customer through CustomerId. The
-        /// class is nested, so outside code names it CustomerModel.CustomerAliasModel. It derives
-        /// from BaseModel, not CommonModel, so alias rows carry no DBTimeStamp.
+        /// Aliases live in their own table and point back to a customer through AccountNumber;
+        /// CustomerId is not a column. The class is nested, so outside code names it
+        /// CustomerModel.CustomerAliasModel. It derives from BaseModel, not CommonModel, so alias
+        /// rows carry no DBTimeStamp.
         /// </summary>
         [Table(@"CustomerAlias")]
         public class CustomerAliasModel : BaseModel
@@ -432,7 +433,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Models
 
         /// <summary>
         /// The element type is the nested alias class, and each entry should carry this customer's
-        /// Id in CustomerId.
+        /// AccountNumber.
         /// </summary>
         public ICollection<CustomerAliasModel> CustomerAliases { get; set; }
         /// <summary>

@@ -57,9 +57,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 // create the included objects
                 if (includedObjects != null && includedObjects.Contains(RelatedCustomerAlias.Customers))
                 {
-                    // Loaded by the alias's CustomerId; otherwise Customer keeps whatever the
-                    // loaded model holds.
-                    model.Customer = GetById<CustomerModel>(model.CustomerId);
+                    // Loaded by the alias's AccountNumber, as in GetMulti; otherwise Customer
+                    // keeps whatever the loaded model holds.
+                    model.Customer = GetBy<CustomerModel, string>(new[] { model.AccountNumber }, "AccountNumber").FirstOrDefault();
                 }
             }
             return model;
@@ -76,7 +76,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 // create the included objects
                 if (includedObjects != null && includedObjects.Contains(RelatedCustomerAlias.Customers))
                 {
-                    model.Customer = await GetByIdAsync<CustomerModel>(model.CustomerId);
+                    model.Customer = (await GetByAsync<CustomerModel, string>(new[] { model.AccountNumber }, "AccountNumber")).FirstOrDefault();
                 }
             }
             return model;
