@@ -239,11 +239,16 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 
         /// <summary>
         /// Returns the state of the first invalid model, or of the last model when all are valid.
-        /// An empty collection returns the state created below, which has no model.
+        /// A null or empty collection returns the state created below, which has no model.
         /// </summary>
         protected ModelStateValidation<TModel> ModelState<TModel>(ICollection<TModel> models) where TModel : new()
         {
             var modelState = new ModelStateValidation<TModel>();
+
+            if (models == null)
+            {
+                return modelState;
+            }
 
             foreach (var model in models)
             {
