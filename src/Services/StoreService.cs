@@ -32,7 +32,6 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 
         /// <summary>
         /// Loads one store by id and fills only the relations named in includedObjects.
-        /// Configuration has no case here, so it is never filled by this method.
         /// </summary>
         public StoreModel Get(int id, params RelatedStore[] includedObjects)
         {
@@ -55,6 +54,10 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 
                         case RelatedStore.Serials:
                             model.Serials = GetBy<SerialModel, int>(new[] { model.Id }, nameof(SerialModel.StoreId));
+                            break;
+
+                        case RelatedStore.Configurations:
+                            model.Configuration = GetBy<ConfigurationModel, int>(new[] { model.Id }, nameof(ConfigurationModel.StoreId)).FirstOrDefault();
                             break;
 
                         case RelatedStore.Cashiers:
@@ -133,6 +136,10 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 
                         case RelatedStore.Serials:
                             model.Serials = await GetByAsync<SerialModel, int>(new[] { model.Id }, nameof(SerialModel.StoreId));
+                            break;
+
+                        case RelatedStore.Configurations:
+                            model.Configuration = (await GetByAsync<ConfigurationModel, int>(new[] { model.Id }, nameof(ConfigurationModel.StoreId))).FirstOrDefault();
                             break;
 
                         case RelatedStore.Cashiers:
@@ -224,7 +231,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
 
                         case RelatedStore.Serials:
-                            var serialItems = GetById<SerialModel>(modelItems.Select(f=> f.Id).ToArray());
+                            var serialItems = GetBy<SerialModel, int>(modelItems.Select(f => f.Id).ToArray(), nameof(SerialModel.StoreId));
                             foreach (var model in modelItems)
                             {
                                 // One query covers the whole result set, and the rows are then
@@ -235,7 +242,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
 
                         case RelatedStore.Configurations:
-                            var configurationItems = GetById<ConfigurationModel>(modelItems.Select(f => f.Id).ToArray());
+                            var configurationItems = GetBy<ConfigurationModel, int>(modelItems.Select(f => f.Id).ToArray(), nameof(ConfigurationModel.StoreId));
                             foreach (var model in modelItems)
                             {
                                 // Only one configuration per store is kept. If several rows share
@@ -245,7 +252,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
 
                         case RelatedStore.Cashiers:
-                            var cashierItems = GetById<CashierModel>(modelItems.Select(f => f.Id).ToArray());
+                            var cashierItems = GetBy<CashierModel, int>(modelItems.Select(f => f.Id).ToArray(), nameof(CashierModel.StoreId));
                             foreach (var model in modelItems)
                             {
                                 model.Cashiers = cashierItems.Where(f => f.StoreId == model.Id).ToList();
@@ -253,7 +260,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
 
                         case RelatedStore.Coupons:
-                            var couponItems = GetById<CouponModel>(modelItems.Select(f => f.Id).ToArray());
+                            var couponItems = GetBy<CouponModel, int>(modelItems.Select(f => f.Id).ToArray(), nameof(CouponModel.IssuedAtStoreId));
                             foreach (var model in modelItems)
                             {
                                 model.Coupons = couponItems.Where(f => f.IssuedAtStoreId == model.Id).ToList();
@@ -261,7 +268,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
 
                         case RelatedStore.Customers:
-                            var customerItems = GetById<CustomerModel>(modelItems.Select(f => f.Id).ToArray());
+                            var customerItems = GetBy<CustomerModel, int>(modelItems.Select(f => f.Id).ToArray(), nameof(CustomerModel.StoreId));
                             foreach (var model in modelItems)
                             {
                                 model.Customers = customerItems.Where(f => f.StoreId == model.Id).ToList();
@@ -269,7 +276,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
 
                         case RelatedStore.Messages:
-                            var messageItems = GetById<MessageModel>(modelItems.Select(f => f.Id).ToArray());
+                            var messageItems = GetBy<MessageModel, int>(modelItems.Select(f => f.Id).ToArray(), nameof(MessageModel.StoreId));
                             foreach (var model in modelItems)
                             {
                                 model.Messages = messageItems.Where(f => f.StoreId == model.Id).ToList();
@@ -277,7 +284,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
 
                         case RelatedStore.Receipts:
-                            var receiptItems = GetById<ReceiptModel>(modelItems.Select(f => f.Id).ToArray());
+                            var receiptItems = GetBy<ReceiptModel, int>(modelItems.Select(f => f.Id).ToArray(), nameof(ReceiptModel.StoreId));
                             foreach (var model in modelItems)
                             {
                                 model.Receipts = receiptItems.Where(f => f.StoreId == model.Id).ToList();
@@ -285,7 +292,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
 
                         case RelatedStore.Registers:
-                            var registerItems = GetById<RegisterModel>(modelItems.Select(f => f.Id).ToArray());
+                            var registerItems = GetBy<RegisterModel, int>(modelItems.Select(f => f.Id).ToArray(), nameof(RegisterModel.StoreId));
                             foreach (var model in modelItems)
                             {
                                 model.Registers = registerItems.Where(f => f.StoreId == model.Id).ToList();
@@ -293,7 +300,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
 
                         case RelatedStore.SalesReps:
-                            var salesRepItems = GetById<SalesRepModel>(modelItems.Select(f => f.Id).ToArray());
+                            var salesRepItems = GetBy<SalesRepModel, int>(modelItems.Select(f => f.Id).ToArray(), nameof(SalesRepModel.StoreId));
                             foreach (var model in modelItems)
                             {
                                 model.SalesReps = salesRepItems.Where(f => f.StoreId == model.Id).ToList();
@@ -301,7 +308,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
 
                         case RelatedStore.Shippings:
-                            var shippingItems = GetById<ShippingModel>(modelItems.Select(f => f.Id).ToArray());
+                            var shippingItems = GetBy<ShippingModel, int>(modelItems.Select(f => f.Id).ToArray(), nameof(ShippingModel.StoreId));
                             foreach (var model in modelItems)
                             {
                                 model.Shippings = shippingItems.Where(f => f.StoreId == model.Id).ToList();
@@ -309,7 +316,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
 
                         case RelatedStore.ShipTos:
-                            var shipToItems = GetById<ShipToModel>(modelItems.Select(f => f.Id).ToArray());
+                            var shipToItems = GetBy<ShipToModel, int>(modelItems.Select(f => f.Id).ToArray(), nameof(ShipToModel.StoreId));
                             foreach (var model in modelItems)
                             {
                                 model.ShipTos = shipToItems.Where(f => f.StoreId == model.Id).ToList();
@@ -317,7 +324,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
 
                         case RelatedStore.TaxEntries:
-                            var taxEntryItems = GetById<TaxEntryModel>(modelItems.Select(f => f.Id).ToArray());
+                            var taxEntryItems = GetBy<TaxEntryModel, int>(modelItems.Select(f => f.Id).ToArray(), nameof(TaxEntryModel.StoreId));
                             foreach (var model in modelItems)
                             {
                                 model.TaxEntries = taxEntryItems.Where(f => f.StoreId == model.Id).ToList();
@@ -325,7 +332,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
 
                         case RelatedStore.TimeCards:
-                            var timeCardItems = GetById<TimeCardModel>(modelItems.Select(f => f.Id).ToArray());
+                            var timeCardItems = GetBy<TimeCardModel, int>(modelItems.Select(f => f.Id).ToArray(), nameof(TimeCardModel.StoreId));
                             foreach (var model in modelItems)
                             {
                                 model.TimeCards = timeCardItems.Where(f => f.StoreId == model.Id).ToList();
@@ -333,7 +340,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
 
                         case RelatedStore.Vouchers:
-                            var voucherItems = GetById<VoucherModel>(modelItems.Select(f => f.Id).ToArray());
+                            var voucherItems = GetBy<VoucherModel, int>(modelItems.Select(f => f.Id).ToArray(), nameof(VoucherModel.StoreId));
                             foreach (var model in modelItems)
                             {
                                 model.Vouchers = voucherItems.Where(f => f.StoreId == model.Id).ToList();
@@ -370,7 +377,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
 
                         case RelatedStore.Serials:
-                            var serialItems = await GetByIdAsync<SerialModel>(models.Select(f => f.Id).ToArray());
+                            var serialItems = await GetByAsync<SerialModel, int>(models.Select(f => f.Id).ToArray(), nameof(SerialModel.StoreId));
                             foreach (var model in models)
                             {
                                 model.Serials = serialItems.Where(f => f.StoreId == model.Id).ToList();
@@ -378,7 +385,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
 
                         case RelatedStore.Configurations:
-                            var configurationItems = await GetByIdAsync<ConfigurationModel>(models.Select(f => f.Id).ToArray());
+                            var configurationItems = await GetByAsync<ConfigurationModel, int>(models.Select(f => f.Id).ToArray(), nameof(ConfigurationModel.StoreId));
                             foreach (var model in models)
                             {
                                 model.Configuration = configurationItems.FirstOrDefault(f => f.StoreId == model.Id);
@@ -386,7 +393,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
 
                         case RelatedStore.Cashiers:
-                            var cashierItems = await GetByIdAsync<CashierModel>(models.Select(f => f.Id).ToArray());
+                            var cashierItems = await GetByAsync<CashierModel, int>(models.Select(f => f.Id).ToArray(), nameof(CashierModel.StoreId));
                             foreach (var model in models)
                             {
                                 model.Cashiers = cashierItems.Where(f => f.StoreId == model.Id).ToList();
@@ -394,7 +401,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
 
                         case RelatedStore.Coupons:
-                            var couponItems = await GetByIdAsync<CouponModel>(models.Select(f => f.Id).ToArray());
+                            var couponItems = await GetByAsync<CouponModel, int>(models.Select(f => f.Id).ToArray(), nameof(CouponModel.IssuedAtStoreId));
                             foreach (var model in models)
                             {
                                 model.Coupons = couponItems.Where(f => f.IssuedAtStoreId == model.Id).ToList();
@@ -402,7 +409,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
 
                         case RelatedStore.Customers:
-                            var customerItems = await GetByIdAsync<CustomerModel>(models.Select(f => f.Id).ToArray());
+                            var customerItems = await GetByAsync<CustomerModel, int>(models.Select(f => f.Id).ToArray(), nameof(CustomerModel.StoreId));
                             foreach (var model in models)
                             {
                                 model.Customers = customerItems.Where(f => f.StoreId == model.Id).ToList();
@@ -410,7 +417,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
 
                         case RelatedStore.Messages:
-                            var messageItems = await GetByIdAsync<MessageModel>(models.Select(f => f.Id).ToArray());
+                            var messageItems = await GetByAsync<MessageModel, int>(models.Select(f => f.Id).ToArray(), nameof(MessageModel.StoreId));
                             foreach (var model in models)
                             {
                                 model.Messages = messageItems.Where(f => f.StoreId == model.Id).ToList();
@@ -418,7 +425,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
 
                         case RelatedStore.Receipts:
-                            var receiptItems = await GetByIdAsync<ReceiptModel>(models.Select(f => f.Id).ToArray());
+                            var receiptItems = await GetByAsync<ReceiptModel, int>(models.Select(f => f.Id).ToArray(), nameof(ReceiptModel.StoreId));
                             foreach (var model in models)
                             {
                                 model.Receipts = receiptItems.Where(f => f.StoreId == model.Id).ToList();
@@ -426,7 +433,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
 
                         case RelatedStore.Registers:
-                            var registerItems = await GetByIdAsync<RegisterModel>(models.Select(f => f.Id).ToArray());
+                            var registerItems = await GetByAsync<RegisterModel, int>(models.Select(f => f.Id).ToArray(), nameof(RegisterModel.StoreId));
                             foreach (var model in models)
                             {
                                 model.Registers = registerItems.Where(f => f.StoreId == model.Id).ToList();
@@ -434,7 +441,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
 
                         case RelatedStore.SalesReps:
-                            var salesRepItems = await GetByIdAsync<SalesRepModel>(models.Select(f => f.Id).ToArray());
+                            var salesRepItems = await GetByAsync<SalesRepModel, int>(models.Select(f => f.Id).ToArray(), nameof(SalesRepModel.StoreId));
                             foreach (var model in models)
                             {
                                 model.SalesReps = salesRepItems.Where(f => f.StoreId == model.Id).ToList();
@@ -442,7 +449,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
 
                         case RelatedStore.Shippings:
-                            var shippingItems = await GetByIdAsync<ShippingModel>(models.Select(f => f.Id).ToArray());
+                            var shippingItems = await GetByAsync<ShippingModel, int>(models.Select(f => f.Id).ToArray(), nameof(ShippingModel.StoreId));
                             foreach (var model in models)
                             {
                                 model.Shippings = shippingItems.Where(f => f.StoreId == model.Id).ToList();
@@ -450,7 +457,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
 
                         case RelatedStore.ShipTos:
-                            var shipToItems = await GetByIdAsync<ShipToModel>(models.Select(f => f.Id).ToArray());
+                            var shipToItems = await GetByAsync<ShipToModel, int>(models.Select(f => f.Id).ToArray(), nameof(ShipToModel.StoreId));
                             foreach (var model in models)
                             {
                                 model.ShipTos = shipToItems.Where(f => f.StoreId == model.Id).ToList();
@@ -458,7 +465,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
 
                         case RelatedStore.TaxEntries:
-                            var taxEntryItems = await GetByIdAsync<TaxEntryModel>(models.Select(f => f.Id).ToArray());
+                            var taxEntryItems = await GetByAsync<TaxEntryModel, int>(models.Select(f => f.Id).ToArray(), nameof(TaxEntryModel.StoreId));
                             foreach (var model in models)
                             {
                                 model.TaxEntries = taxEntryItems.Where(f => f.StoreId == model.Id).ToList();
@@ -466,7 +473,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
 
                         case RelatedStore.TimeCards:
-                            var timeCardItems = await GetByIdAsync<TimeCardModel>(models.Select(f => f.Id).ToArray());
+                            var timeCardItems = await GetByAsync<TimeCardModel, int>(models.Select(f => f.Id).ToArray(), nameof(TimeCardModel.StoreId));
                             foreach (var model in models)
                             {
                                 model.TimeCards = timeCardItems.Where(f => f.StoreId == model.Id).ToList();
@@ -474,7 +481,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
 
                         case RelatedStore.Vouchers:
-                            var voucherItems = await GetByIdAsync<VoucherModel>(models.Select(f => f.Id).ToArray());
+                            var voucherItems = await GetByAsync<VoucherModel, int>(models.Select(f => f.Id).ToArray(), nameof(VoucherModel.StoreId));
                             foreach (var model in models)
                             {
                                 model.Vouchers = voucherItems.Where(f => f.StoreId == model.Id).ToList();
