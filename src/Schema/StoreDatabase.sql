@@ -395,7 +395,6 @@ CREATE TABLE [dbo].[Configuration] (
 )
 GO
 
--- ConfigurationExt: the model has no key; [ID] is added as primary key.
 CREATE TABLE [dbo].[ConfigurationExt] (
     [ID] int IDENTITY(1,1) NOT NULL,
     [XmlData] nvarchar(max) NOT NULL CONSTRAINT [DF_ConfigurationExt_XmlData] DEFAULT (''),

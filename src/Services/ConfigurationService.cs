@@ -95,6 +95,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                         case RelatedConfiguration.Tender:
                             model.Tender = await GetByIdAsync<TenderModel>(model.DefaultTenderId);
                             break;
+                        case RelatedConfiguration.ConfigurationExt:
+                            GetExtModel(model);
+                            break;
                         default:
                             break;
                     }
@@ -381,7 +384,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             // with ConfigurationExt.
             if (model.ExtModel != null)
             {
-                SaveExtendedPropertiesToExtModel();
+                SaveExtendedPropertiesToExtModel(model);
                 Modify<ConfigurationExtModel>((ConfigurationExtModel)model.ExtModel);
             }
 
@@ -434,6 +437,12 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             await CheckUniqueConstraintAsync<TenderModel>(model.Tender, insertCase: false);
 
             var uow = _dataContext.CreateUnitOfWork();
+
+            if (model.ExtModel != null)
+            {
+                SaveExtendedPropertiesToExtModel(model);
+                await ModifyAsync<ConfigurationExtModel>((ConfigurationExtModel)model.ExtModel);
+            }
 
             if (model.ItemTax != null)
             {
@@ -520,8 +529,22 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
         #region UTILITY
         #region EXTENDED PROPERTIES
 
-        protected void SaveExtendedPropertiesToExtModel()
+        /// <summary>
+        /// Writes the extended property collection back into the extended record's XML, one child
+        /// element of the root Configuration element per property, the form LoadExtendedProperties
+        /// reads. For {A: "1"} the XML is &lt;Configuration&gt;&lt;A&gt;1&lt;/A&gt;&lt;/Configuration&gt;.
+        /// </summary>
+        protected void SaveExtendedPropertiesToExtModel(ConfigurationModel model)
         {
+            var doc = new XmlDocument();
+            var root = doc.AppendChild(doc.CreateElement("Configuration"));
+
+            foreach (var property in model.ExtendedPropertyCollection)
+            {
+                root.AppendChild(doc.CreateElement(property.Key)).InnerText = property.Value;
+            }
+
+            model.ExtModel.XmlData = doc.OuterXml;
         }
 
         /// <summary>

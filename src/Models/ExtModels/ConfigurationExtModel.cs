@@ -7,7 +7,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace MELDADEX.Store.Core.EntityFramework.Models.ExtModels
 {
     /// <summary>
-    /// Declares no members; anything this table maps comes from BaseExtModel.
+    /// Declares only its key; the other columns come from BaseExtModel.
     /// </summary>
     [Table("ConfigurationExt")]
     public class ConfigurationExtModel : BaseExtModel, IConfigurationExtModel
@@ -15,5 +15,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Models.ExtModels
         public ConfigurationExtModel()
         {
         }
+
+        [Key]
+        [Column("ID", TypeName = "identity")]
+        public int Id { get; set; }
     }
 }
