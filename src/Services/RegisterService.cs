@@ -89,9 +89,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             }
                         case RelatedRegister.RegisterExts:
                             {
-                                // This path fills RegisterExts only, without calling GetExtModel.
                                 model.RegisterExts = await GetByAsync<RegisterExtModel, Int32>(new[] { model.Id },
                                     nameof(RegisterExtModel.RegisterId));
+                                GetExtModel(model);
                                 break;
                             }
                     }
@@ -359,12 +359,12 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 
             if (model.NotNull())
             {
-                _ = CheckUniqueConstraint(model);
+                _ = CheckUniqueConstraint(model, insertCase: false);
             }
 
             if (model.Store.NotNull())
             {
-                _ = CheckUniqueConstraint(model.Store);
+                _ = CheckUniqueConstraint(model.Store, insertCase: false);
             }
 
             var uow = _dataContext.CreateUnitOfWork();
@@ -414,8 +414,8 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 return 0;
             }
 
-            _ = await CheckUniqueConstraintAsync(model);
-            _ = await CheckUniqueConstraintAsync(model.Store);
+            _ = await CheckUniqueConstraintAsync(model, insertCase: false);
+            _ = await CheckUniqueConstraintAsync(model.Store, insertCase: false);
 
             var uow = _dataContext.CreateUnitOfWork();
             // Children are modified first, then the register, and everything is committed by the
