@@ -54,7 +54,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Common
 
             if (_dicSchemas.ContainsKey(key))
             {
-                var keyValue = _dicSchemas.FirstOrDefault(f => f.Key.Contains(key));
+                var keyValue = _dicSchemas.FirstOrDefault(f => f.Key == key);
                 return keyValue.Value;
             }
 
@@ -107,8 +107,8 @@ namespace MELDADEX.Store.Core.EntityFramework.Common
                 Columns = columns
             };
 
-            if (!_dicSchemas.ContainsKey(tableName))
-                _dicSchemas.Add(tableName, schema);
+            if (!_dicSchemas.ContainsKey(key))
+                _dicSchemas.Add(key, schema);
 
             return schema;
         }
