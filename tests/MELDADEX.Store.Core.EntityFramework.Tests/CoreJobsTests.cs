@@ -103,7 +103,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Tests
             Assert.Equal(id, Assert.Single(await service.GetListAsync<DepartmentModel>(byCode, new { Code = "J3-ADHOC" })).Id);
 
             Assert.Equal(1, service.Remove<DepartmentModel>("DELETE Department WHERE code = @Code", new { Code = "J3-ADHOC" }));
-            Assert.Empty(await service.ExecuteReaderAsync<DepartmentModel>("SELECT ID AS Id FROM Department WHERE code = 'J3-ADHOC'"));
+            int other = service.Create(new DepartmentModel { Code = "J3-ADHOC-2", Name = "Deli" });
+            Assert.Equal(1, service.ExecuteNonQuery(SqlBuilder.Delete<DepartmentModel>(other, -3)));
+            Assert.Empty(await service.ExecuteReaderAsync<DepartmentModel>("SELECT ID AS Id FROM Department WHERE code LIKE 'J3-ADHOC%'"));
         }
 
         // J3: rows split on Id into three objects, and the Async multi-mappers.
