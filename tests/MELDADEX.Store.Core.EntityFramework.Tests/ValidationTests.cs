@@ -6,11 +6,19 @@ using Xunit;
 namespace MELDADEX.Store.Core.EntityFramework.Tests
 {
     // J4: validate a model through a service of the proxy.
+    [Collection("store database")]
     public class ValidationTests
     {
-        private static MELDADEXStoreEntityFramework Proxy()
+        private readonly StoreDatabase _db;
+
+        public ValidationTests(StoreDatabase db)
         {
-            return new MELDADEXStoreEntityFramework("Data Source=" + System.IO.Path.Combine(System.IO.Path.GetTempPath(), "validation-unused.db"));
+            _db = db;
+        }
+
+        private MELDADEXStoreEntityFramework Proxy()
+        {
+            return _db.Proxy;
         }
 
         [Fact]
