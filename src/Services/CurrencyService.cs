@@ -416,7 +416,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             var sqlCommand = SqlBuilder.SelectCommand<CurrencyModel>("Code = @__p1");
             // Only the first matching record is deleted. When nothing matches, 0 is returned and
             // no event is raised.
-            var model = GetBy<CurrencyModel>(sqlCommand, new { Code = code }, CommandType.Text).FirstOrDefault();
+            var model = GetBy<CurrencyModel>(sqlCommand, new { __p1 = code }, CommandType.Text).FirstOrDefault();
             if (model == null)
                 return 0;
 
@@ -456,7 +456,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
         {
             // Same as Delete by code, with awaited database calls.
             var sqlCommand = SqlBuilder.SelectCommand<CurrencyModel>("Code = @__p1");
-            var models = await GetByAsync<CurrencyModel>(sqlCommand, new { Code = code }, CommandType.Text);
+            var models = await GetByAsync<CurrencyModel>(sqlCommand, new { __p1 = code }, CommandType.Text);
             var model = models.FirstOrDefault();
             if (model == null)
                 return 0;
