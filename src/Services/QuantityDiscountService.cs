@@ -435,7 +435,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 // All matched ids are checked in one call: for discounts 4 and 9 the list {4, 9}
                 // is passed. As in the id overload, only an exception from the check stops the
                 // removal.
-                this.CheckForeignKeyConstraint<ItemModel>("QuantityDiscountId", models.Select(f => f.Id).ToList());
+                this.CheckForeignKeyConstraint<ItemModel, int>("QuantityDiscountId", models.Select(f => f.Id).ToList());
             }
 
             var uow = _dataContext.CreateUnitOfWork();
@@ -476,7 +476,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 
             if (!bForce)
             {
-                await this.CheckForeignKeyConstraintAsync<ItemModel>("QuantityDiscountId", models.Select(f => f.Id).ToList());
+                await this.CheckForeignKeyConstraintAsync<ItemModel, int>("QuantityDiscountId", models.Select(f => f.Id).ToList());
             }
 
             var uow = _dataContext.CreateUnitOfWork();
