@@ -19,6 +19,6 @@ namespace MELDADEX.Store.Core.EntityFramework.Models
         [Column("StoreID")]
         public int StoreId { get; set; }
 
-        public ICollection<ItemModel> Items { get; set; }
+        public ICollection<ItemModel> Items { get; set; } = new HashSet<ItemModel>();
     }
 }

@@ -15,6 +15,6 @@ namespace MELDADEX.Store.Core.EntityFramework.Models
         [Column("Description")]
         public string Description { get; set; }
 
-        public ICollection<ItemModel> Items { get; set; }
+        public ICollection<ItemModel> Items { get; set; } = new HashSet<ItemModel>();
     }
 }
