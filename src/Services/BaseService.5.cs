@@ -41,14 +41,13 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
         /// </summary>
         public virtual async Task<IList<TModel>> FindByAsync<TModel>(string filterCommand, dynamic prarameterValues) where TModel : new()
         {
-            // prarameterValues is dynamic, so the ExecuteReaderAsync overload is chosen at run
-            // time from the argument's actual type.
-            return await this.ExecuteReaderAsync<TModel>(SqlBuilder.SelectCommand<TModel>(filterCommand), prarameterValues);
+            // prarameterValues is dynamic, so the GetByAsync call is bound at run time.
+            return await this.GetByAsync<TModel>(SqlBuilder.SelectCommand<TModel>(filterCommand), prarameterValues);
         }
 
         public virtual async Task<IList<TModel>> QueryByAsync<TModel>(string sqlCommand, dynamic prarameterValues) where TModel : new()
         {
-            return await this.ExecuteReaderAsync<TModel>(sqlCommand, prarameterValues);
+            return await this.GetByAsync<TModel>(sqlCommand, prarameterValues);
         }
 
         /// <summary>
