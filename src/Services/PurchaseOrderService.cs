@@ -41,7 +41,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                     {
                         order.PODOrder = podOrder;
                         return order;
-                    }, new { OrderID = id }, "Split").FirstOrDefault();
+                    }, new { ID = id }, "Split").FirstOrDefault();
 
             // Only Purchase and PurchaseOrderGeneratedFromCentral orders are returned. Any other
             // POType gives null, the same as an unknown id, and no related data is loaded.
@@ -80,9 +80,6 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                                 model.OtherStore = GetById<StoreModel>(model.OtherStoreId);
                             }
                             break;
-                        // OtherPO, ParentPO, RootPO and OriginPO all fill model.OtherPO. When
-                        // several are requested, the one listed last in includedObjects is what
-                        // remains.
                         case RelatedPurchaseOrder.OtherPO:
                             {
                                 //Related Order
@@ -91,17 +88,17 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
                         case RelatedPurchaseOrder.ParentPO:
                             {
-                                model.OtherPO = GetById<PurchaseOrderModel>(model.ParentPOId);
+                                model.ParentPO = GetById<PurchaseOrderModel>(model.ParentPOId);
                             }
                             break;
                         case RelatedPurchaseOrder.RootPO:
                             {
-                                model.OtherPO = GetById<PurchaseOrderModel>(model.RootPOId);
+                                model.RootPO = GetById<PurchaseOrderModel>(model.RootPOId);
                             }
                             break;
                         case RelatedPurchaseOrder.OriginPO:
                             {
-                                model.OtherPO = GetById<PurchaseOrderModel>(model.OriginPOId);
+                                model.OriginPO = GetById<PurchaseOrderModel>(model.OriginPOId);
                             }
                             break;
 
@@ -120,20 +117,20 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
                         case RelatedPurchaseOrder.UoM:
                             {
-                                model.UoMs = QueryBy<UoMModel>(GetUoMQuery, new { OrderID = id });
+                                model.UoMs = QueryBy<UoMModel>(GetUoMQuery, new { ID = id });
                             }
                             break;
                         case RelatedPurchaseOrder.PurchaseOrderReceipt:
                             {
                                 // Only the first receipt row is kept; any further rows are
                                 // dropped.
-                                model.PurchaseOrderReceipt = QueryBy<PurchaseOrderReceiptModel>(GetOrderReceiptQuery, new { OrderID = id }).FirstOrDefault();
+                                model.PurchaseOrderReceipt = QueryBy<PurchaseOrderReceiptModel>(GetOrderReceiptQuery, new { ID = id }).FirstOrDefault();
                             }
                             break;
                         case RelatedPurchaseOrder.PurchaseOrderInvoice:
                             {
                                 // As with the receipt, only the first invoice row is kept.
-                                model.PurchaseOrderInvoice = QueryBy<PurchaseOrderInvoiceModel>(GetOrderInvoiceQuery, new { PurchaseOrderID = id }).FirstOrDefault();
+                                model.PurchaseOrderInvoice = QueryBy<PurchaseOrderInvoiceModel>(GetOrderInvoiceQuery, new { ID = id }).FirstOrDefault();
                             }
                             break;
                         case RelatedPurchaseOrder.PurchaseOrderEntries:
@@ -158,17 +155,17 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
                         case RelatedPurchaseOrder.PurchaseOrderReceiptEntries:
                             {
-                                model.PurchaseOrderReceiptEntries = QueryBy<PurchaseOrderReceiptEntryModel>(GetOrderReceiptEntriesQuery, new { OrderID = id });
+                                model.PurchaseOrderReceiptEntries = QueryBy<PurchaseOrderReceiptEntryModel>(GetOrderReceiptEntriesQuery, new { RmsID = id });
                             }
                             break;
                         case RelatedPurchaseOrder.PurchaseOrderInvoiceEntries:
                             {
-                                model.PurchaseOrderInvoiceEntries = QueryBy<PurchaseOrderInvoiceEntryModel>(GetOrderInvoiceEntriesQuery, new { PurchaseOrderID = id });
+                                model.PurchaseOrderInvoiceEntries = QueryBy<PurchaseOrderInvoiceEntryModel>(GetOrderInvoiceEntriesQuery, new { RmsID = id });
                             }
                             break;
                         case RelatedPurchaseOrder.Charges:
                             {
-                                model.Charges = QueryBy<ChargeModel>(GetChargesQuery, new { OrderID = id });
+                                model.Charges = QueryBy<ChargeModel>(GetChargesQuery, new { RmsID = id });
                             }
                             break;
                         case RelatedPurchaseOrder.SupplierDiscounts:
@@ -204,7 +201,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                     {
                         order.PODOrder = podOrder;
                         return order;
-                    }, new { OrderID = id }, "Split");
+                    }, new { ID = id }, "Split");
 
             PurchaseOrderModel model = models.FirstOrDefault();
 
@@ -243,17 +240,17 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
                         case RelatedPurchaseOrder.ParentPO:
                             {
-                                model.OtherPO = await GetByIdAsync<PurchaseOrderModel>(model.ParentPOId);
+                                model.ParentPO = await GetByIdAsync<PurchaseOrderModel>(model.ParentPOId);
                             }
                             break;
                         case RelatedPurchaseOrder.RootPO:
                             {
-                                model.OtherPO = await GetByIdAsync<PurchaseOrderModel>(model.RootPOId);
+                                model.RootPO = await GetByIdAsync<PurchaseOrderModel>(model.RootPOId);
                             }
                             break;
                         case RelatedPurchaseOrder.OriginPO:
                             {
-                                model.OtherPO = await GetByIdAsync<PurchaseOrderModel>(model.OriginPOId);
+                                model.OriginPO = await GetByIdAsync<PurchaseOrderModel>(model.OriginPOId);
                             }
                             break;
                         case RelatedPurchaseOrder.PaymentTerm:
@@ -269,18 +266,18 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
                         case RelatedPurchaseOrder.UoM:
                             {
-                                model.UoMs = await QueryByAsync<UoMModel>(GetUoMQuery, new { OrderID = id });
+                                model.UoMs = await QueryByAsync<UoMModel>(GetUoMQuery, new { ID = id });
                             }
                             break;
                         case RelatedPurchaseOrder.PurchaseOrderReceipt:
                             {
-                                var queryResult = await QueryByAsync<PurchaseOrderReceiptModel>(GetOrderReceiptQuery, new { OrderID = id });
+                                var queryResult = await QueryByAsync<PurchaseOrderReceiptModel>(GetOrderReceiptQuery, new { ID = id });
                                 model.PurchaseOrderReceipt = queryResult.FirstOrDefault();
                             }
                             break;
                         case RelatedPurchaseOrder.PurchaseOrderInvoice:
                             {
-                                var queryResult = await QueryByAsync<PurchaseOrderInvoiceModel>(GetOrderInvoiceQuery, new { PurchaseOrderID = id });
+                                var queryResult = await QueryByAsync<PurchaseOrderInvoiceModel>(GetOrderInvoiceQuery, new { ID = id });
                                 model.PurchaseOrderInvoice = queryResult.FirstOrDefault();
                             }
                             break;
@@ -305,22 +302,22 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             break;
                         case RelatedPurchaseOrder.PurchaseOrderReceiptEntries:
                             {
-                                model.PurchaseOrderReceiptEntries = await QueryByAsync<PurchaseOrderReceiptEntryModel>(GetOrderReceiptEntriesQuery, new { OrderID = id });
+                                model.PurchaseOrderReceiptEntries = await QueryByAsync<PurchaseOrderReceiptEntryModel>(GetOrderReceiptEntriesQuery, new { RmsID = id });
                             }
                             break;
                         case RelatedPurchaseOrder.PurchaseOrderInvoiceEntries:
                             {
-                                model.PurchaseOrderInvoiceEntries = await QueryByAsync<PurchaseOrderInvoiceEntryModel>(GetOrderInvoiceEntriesQuery, new { PurchaseOrderID = id });
+                                model.PurchaseOrderInvoiceEntries = await QueryByAsync<PurchaseOrderInvoiceEntryModel>(GetOrderInvoiceEntriesQuery, new { RmsID = id });
                             }
                             break;
                         case RelatedPurchaseOrder.Charges:
                             {
-                                model.Charges = await QueryByAsync<ChargeModel>(GetChargesQuery, new { OrderID = id });
+                                model.Charges = await QueryByAsync<ChargeModel>(GetChargesQuery, new { RmsID = id });
                             }
                             break;
                         case RelatedPurchaseOrder.SupplierDiscounts:
                             {
-                                model.SupplierDiscounts = await QueryByAsync<SupplierDiscountModel>("SupplierID = @SupplierID", new { SupplierID = model.SupplierId });
+                                model.SupplierDiscounts = await FindByAsync<SupplierDiscountModel>("SupplierID = @SupplierID", new { SupplierID = model.SupplierId });
                             }
                             break;
                         default:
@@ -339,7 +336,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
         public IList<PurchaseOrderModel> GetMulti(string criteriaSearch, params RelatedPurchaseOrder[] includedObjects)
         {
             // These two integers are joined into "0,1" and written into the query text with
-            // string.Format. The search criteria itself is sent as the CriteriaSearch parameter.
+            // string.Format. The search criteria itself is sent as the PONumber parameter.
             var poTypes = new[] { 0, 1 };
             List<PurchaseOrderModel> orders = Query<PurchaseOrderModel, PODOrderModel, PurchaseOrderModel>(
                     string.Format(GetOrderByPONumberQuery, string.Join(",", poTypes)),
@@ -347,7 +344,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                     {
                         order.PODOrder = podOrder;
                         return order;
-                    }, new { CriteriaSearch = criteriaSearch }, "Split").ToList();
+                    }, new { PONumber = criteriaSearch }, "Split").ToList();
 
             // Related rows are fetched only when at least one order matched; otherwise an empty
             // list is returned.
@@ -366,7 +363,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                                 // order.
                                 var stores = QueryBy<StoreModel>(
                                     string.Format(GetStoreByOrderNumberQuery, string.Join(",", poTypes)),
-                                    new { CriteriaSearch = criteriaSearch });
+                                    new { PONumber = criteriaSearch });
 
                                 // When no stores come back, Store is left as the order query set
                                 // it. Otherwise an order with no matching store gets null.
@@ -383,7 +380,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             {
                                 var suppliers = QueryBy<SupplierModel>(
                                     string.Format(GetSupplierByOrderNumberQuery, string.Join(",", poTypes)),
-                                    new { CriteriaSearch = criteriaSearch });
+                                    new { PONumber = criteriaSearch });
 
                                 if (suppliers.Count > 0)
                                 {
@@ -398,7 +395,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             {
                                 var currencies = QueryBy<CurrencyModel>(
                                     string.Format(GetCurrencyByOrderNumberQuery, string.Join(",", poTypes)),
-                                    new { CriteriaSearch = criteriaSearch });
+                                    new { PONumber = criteriaSearch });
 
                                 if (currencies.Count > 0)
                                 {
@@ -434,7 +431,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                     {
                         order.PODOrder = podOrder;
                         return order;
-                    }, new { CriteriaSearch = criteriaSearch }, "Split");
+                    }, new { PONumber = criteriaSearch }, "Split");
 
             var models = queryResult.ToList();
 
@@ -448,7 +445,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             {
                                 var stores = await QueryByAsync<StoreModel>(
                                     string.Format(GetStoreByOrderNumberQuery, string.Join(",", poTypes)),
-                                    new { CriteriaSearch = criteriaSearch });
+                                    new { PONumber = criteriaSearch });
 
                                 if (stores.Count > 0)
                                 {
@@ -463,7 +460,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             {
                                 var suppliers = await QueryByAsync<SupplierModel>(
                                     string.Format(GetSupplierByOrderNumberQuery, string.Join(",", poTypes)),
-                                    new { CriteriaSearch = criteriaSearch });
+                                    new { PONumber = criteriaSearch });
 
                                 if (suppliers.Count > 0)
                                 {
@@ -478,7 +475,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             {
                                 var currencies = await QueryByAsync<CurrencyModel>(
                                     string.Format(GetCurrencyByOrderNumberQuery, string.Join(",", poTypes)),
-                                    new { CriteriaSearch = criteriaSearch });
+                                    new { PONumber = criteriaSearch });
 
                                 if (currencies.Count > 0)
                                 {
@@ -671,6 +668,11 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 await CheckUniqueConstraintAsync(model);
             }
 
+            if (Check.NotNull(model.PODOrder))
+            {
+                await CheckUniqueConstraintAsync(model.PODOrder);
+            }
+
             if (Check.NotNull(model.Store))
             {
                 await CheckUniqueConstraintAsync(model.Store);
@@ -684,6 +686,11 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             if (Check.NotNull(model.Currency))
             {
                 await CheckUniqueConstraintAsync(model.Currency);
+            }
+
+            if (Check.NotNull(model.ShipViaModel))
+            {
+                await CheckUniqueConstraintAsync(model.ShipViaModel);
             }
 
             var uow = _dataContext.CreateUnitOfWork();
@@ -703,7 +710,39 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 model.CurrencyId = (await AddAsync(model.Currency)).ToInt();
             }
 
+            if (Check.NotNull(model.ShipViaModel))
+            {
+                model.ShipViaID = (await AddAsync(model.ShipViaModel)).ToInt();
+            }
+
             var biDol = await AddAsync(model);
+
+            if (Check.NotNull(model.PODOrder))
+            {
+                model.PODOrder.RmsID = biDol.ToInt();
+                model.PODOrderID = (await AddAsync(model.PODOrder)).ToInt();
+            }
+
+            if (model.PurchaseOrderEntries != null && model.PurchaseOrderEntries.Count > 0)
+            {
+                model.PurchaseOrderEntries.Each(f => f.PurchaseOrderID = biDol.ToInt());
+
+                IList<object> newIDs = await AddRangeAsync(model.PurchaseOrderEntries);
+
+                var purchaseOrderEntries = model.PurchaseOrderEntries.ToList();
+                for (int i = 0; i < purchaseOrderEntries.Count; i++)
+                {
+                    purchaseOrderEntries[i].ID = newIDs[i].ToInt();
+                    purchaseOrderEntries[i].PODOrderEntry.RmsID = newIDs[i].ToInt();
+                    purchaseOrderEntries[i].PODOrderEntry.OrderID = model.PODOrderID;
+                    model.PODOrderEntries.Add(purchaseOrderEntries[i].PODOrderEntry);
+                }
+            }
+
+            if (model.PODOrderEntries != null && model.PODOrderEntries.Count > 0)
+            {
+                await AddRangeAsync(model.PODOrderEntries);
+            }
 
             uow.SaveChanges();
 
@@ -857,6 +896,11 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 
             var uow = _dataContext.CreateUnitOfWork();
 
+            if (model.PODOrder != null)
+            {
+                await ModifyAsync(model.PODOrder);
+            }
+
             if (model.Store != null)
             {
                 await ModifyAsync(model.Store);
@@ -944,12 +988,12 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
         #region Delete - Asynchronized
 
         /// <summary>
-        /// Loads the row with GetByIdAsync rather than Get, so the POType check in Get does not
+        /// Loads the order with GetAsync rather than Get, so the POType check in Get does not
         /// apply here.
         /// </summary>
         public new async Task<int> DeleteAsync(int id, bool bForce = false)
         {
-            PurchaseOrderModel model = await GetByIdAsync<PurchaseOrderModel>(id);
+            PurchaseOrderModel model = await GetAsync(id);
             if (model != null)
             {
                 if (Event_DeleteBefore != null)
@@ -963,6 +1007,11 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 }
 
                 var uow = _dataContext.CreateUnitOfWork();
+
+                if (model.PODOrder != null)
+                {
+                    await RemoveAsync(model.PODOrder);
+                }
 
                 var result = await RemoveAsync(model);
                 uow.SaveChanges();
