@@ -103,13 +103,13 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             entity.OtherPO = GetById<TransferOrderModel>(entity.OtherPOId);
                             break;
                         case RelatedTransferOrder.ParentPO:
-                            entity.OtherPO = GetById<TransferOrderModel>(entity.ParentPOId);
+                            entity.ParentPO = GetById<TransferOrderModel>(entity.ParentPOId);
                             break;
                         case RelatedTransferOrder.RootPO:
-                            entity.OtherPO = GetById<TransferOrderModel>(entity.RootPOId);
+                            entity.RootPO = GetById<TransferOrderModel>(entity.RootPOId);
                             break;
                         case RelatedTransferOrder.OriginPO:
-                            entity.OtherPO = GetById<TransferOrderModel>(entity.OriginPOId);
+                            entity.OriginPO = GetById<TransferOrderModel>(entity.OriginPOId);
                             break;
                         case RelatedTransferOrder.PaymentTerm:
                             // Payment term and purchaser ids live on the PODOrder, so without one
@@ -132,7 +132,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                         case RelatedTransferOrder.TransferOrderInvoice:
                             entity.TransferOrderInvoice = QueryBy<TransferOrderInvoiceModel>(
                                 GetOrderInvoiceQuery,
-                                new { mTransferOrderID = id }).FirstOrDefault();
+                                new { ID = id }).FirstOrDefault();
                             break;
                         case RelatedTransferOrder.TransferOrderEntries:
                             entity.TransferOrderEntries = Query<TransferOrderEntryModel, PODOrderEntryModel, TransferOrderEntryModel>(
@@ -140,9 +140,11 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                                 (entry, podOrderEntry) =>
                                     {
                                         entry.PODOrderEntry = podOrderEntry;
+                                        // The PurchaseOrderID column does not map onto TransferOrderID by name.
+                                        entry.TransferOrderID = id;
                                         return entry;
                                     },
-                                new { TransferOrderID = id },
+                                new { PurchaseOrderID = id },
                                 "Split").ToList();
 
                             // This mirrors each entry's PODOrderEntry into a flat list, one item
@@ -152,22 +154,22 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                         case RelatedTransferOrder.TransferOrderEntryDetails:
                             entity.TransferOrderEntryDetails = QueryBy<TransferOrderEntryDetailModel>(
                                 GetOrderEntryDetailsQuery,
-                                new { TransferOrderID = id });
+                                new { PurchaseOrderID = id });
                             break;
                         case RelatedTransferOrder.TransferOrderReceiptEntries:
                             entity.TransferOrderReceiptEntries = QueryBy<TransferOrderReceiptEntryModel>(
                                 GetOrderReceiptEntriesQuery,
-                                new { mTransferOrderID = id });
+                                new { RmsID = id });
                             break;
                         case RelatedTransferOrder.TransferOrderInvoiceEntries:
                             entity.TransferOrderInvoiceEntries = QueryBy<TransferOrderInvoiceEntryModel>(
                                 GetOrderInvoiceEntriesQuery,
-                                new { mTransferOrderID = id });
+                                new { RmsID = id });
                             break;
                         case RelatedTransferOrder.Charges:
                             entity.Charges = QueryBy<ChargeModel>(
                                 GetChargesQuery,
-                                new { mTransferOrderID = id });
+                                new { RmsID = id });
                             break;
                         case RelatedTransferOrder.SupplierDiscounts:
                             // Discounts are keyed by the order's supplier, not by the order. Every
@@ -223,13 +225,13 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             model.OtherPO = await GetByIdAsync<TransferOrderModel>(model.OtherPOId);
                             break;
                         case RelatedTransferOrder.ParentPO:
-                            model.OtherPO = await GetByIdAsync<TransferOrderModel>(model.ParentPOId);
+                            model.ParentPO = await GetByIdAsync<TransferOrderModel>(model.ParentPOId);
                             break;
                         case RelatedTransferOrder.RootPO:
-                            model.OtherPO = await GetByIdAsync<TransferOrderModel>(model.RootPOId);
+                            model.RootPO = await GetByIdAsync<TransferOrderModel>(model.RootPOId);
                             break;
                         case RelatedTransferOrder.OriginPO:
-                            model.OtherPO = await GetByIdAsync<TransferOrderModel>(model.OriginPOId);
+                            model.OriginPO = await GetByIdAsync<TransferOrderModel>(model.OriginPOId);
                             break;
                         case RelatedTransferOrder.PaymentTerm:
                             model.PaymentTerm = model.PODOrder == null ? null : await GetByIdAsync<PaymentTermModel>(model.PODOrder.PayTermID);
@@ -252,7 +254,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                         case RelatedTransferOrder.TransferOrderInvoice:
                             var orderInvoiceResult = await QueryByAsync<TransferOrderInvoiceModel>(
                                 GetOrderInvoiceQuery,
-                                new { mTransferOrderID = id });
+                                new { ID = id });
 
                             model.TransferOrderInvoice = orderInvoiceResult.FirstOrDefault();
                             break;
@@ -262,9 +264,10 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                                 (entry, podOrderEntry) =>
                                     {
                                         entry.PODOrderEntry = podOrderEntry;
+                                        entry.TransferOrderID = id;
                                         return entry;
                                     },
-                                new { TransferOrderID = id },
+                                new { PurchaseOrderID = id },
                                 "Split");
 
                             model.PODOrderEntries = model.TransferOrderEntries.Select(x => x.PODOrderEntry).ToList();
@@ -272,22 +275,22 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                         case RelatedTransferOrder.TransferOrderEntryDetails:
                             model.TransferOrderEntryDetails = await QueryByAsync<TransferOrderEntryDetailModel>(
                                 GetOrderEntryDetailsQuery,
-                                new { TransferOrderID = id });
+                                new { PurchaseOrderID = id });
                             break;
                         case RelatedTransferOrder.TransferOrderReceiptEntries:
                             model.TransferOrderReceiptEntries = await QueryByAsync<TransferOrderReceiptEntryModel>(
                                 GetOrderReceiptEntriesQuery,
-                                new { mTransferOrderID = id });
+                                new { RmsID = id });
                             break;
                         case RelatedTransferOrder.TransferOrderInvoiceEntries:
                             model.TransferOrderInvoiceEntries = await QueryByAsync<TransferOrderInvoiceEntryModel>(
                                 GetOrderInvoiceEntriesQuery,
-                                new { mTransferOrderID = id });
+                                new { RmsID = id });
                             break;
                         case RelatedTransferOrder.Charges:
                             model.Charges = await QueryByAsync<ChargeModel>(
                                 GetChargesQuery,
-                                new { mTransferOrderID = id });
+                                new { RmsID = id });
                             break;
                         case RelatedTransferOrder.SupplierDiscounts:
                             model.SupplierDiscounts = await FindByAsync<SupplierDiscountModel>("SupplierID = @SupplierID", new { SupplierID = model.SupplierId });
@@ -310,7 +313,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                         order.PODOrder = podOrder;
                         return order;
                     },
-                new { Criteria = criteriaSearch },
+                new { PONumber = criteriaSearch },
                 "Split");
 
             // Only Store, Supplier and Currency are loaded here. Any other requested relation is
@@ -327,7 +330,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             // when none matches.
                             var stores = QueryBy<StoreModel>(
                                 string.Format(GetStoreByOrderNumberQuery, string.Join(",", poTypeIDs)),
-                                new { Criteria = criteriaSearch });
+                                new { PONumber = criteriaSearch });
 
                             if (stores.Count > 0)
                             {
@@ -340,7 +343,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                         case RelatedTransferOrder.Supplier:
                             var suppliers = QueryBy<SupplierModel>(
                                 string.Format(GetSupplierByOrderNumberQuery, string.Join(",", poTypeIDs)),
-                                new { Criteria = criteriaSearch });
+                                new { PONumber = criteriaSearch });
 
                             if (suppliers.Count > 0)
                             {
@@ -353,7 +356,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                         case RelatedTransferOrder.Currency:
                             var currencys = QueryBy<CurrencyModel>(
                                 string.Format(GetCurrencyByOrderNumberQuery, string.Join(",", poTypeIDs)),
-                                new { Criteria = criteriaSearch });
+                                new { PONumber = criteriaSearch });
 
                             if (currencys.Count > 0)
                             {
