@@ -47,10 +47,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Models
         [Column("Constant3")]
         public string Constant3 { get; set; } = "";
 
-        /// <summary>
-        /// StartNumber is a public field, not a property.
-        /// </summary>
         [Column("StartNumber")]
-        public int StartNumber;
+        public int StartNumber { get; set; }
     }
 }
