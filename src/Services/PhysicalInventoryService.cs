@@ -700,12 +700,13 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             }
             catch (Exception ex)
             {
-                // Rollback runs only when the unit of work opened a transaction.
+                // Rollback runs only when the unit of work opened a transaction. Disposing it rolls
+                // back and takes it off the context, so later commands do not join the ended one.
                 if (uow.Transaction != null)
                 {
                     try
                     {
-                        uow.Transaction.Rollback();
+                        uow.Dispose();
                     }
                     catch (Exception rollbackEx)
                     {
