@@ -258,8 +258,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 			item.Operation = (int)operation;
 			item.DBDateTime = DateTime.Now;
 			item.RecordId = recordId;
+			item.AdditionalInfo = additionalInfo;
 			// These four operations replace the cast enum value with fixed stored codes and set
-			// fixed text. Any other operation keeps the enum's own value.
+			// fixed text. Any other operation keeps the enum's own value and the given text.
 			switch (operation)
 			{
 				case AuditLogOperationExtended.ItemChanged:
