@@ -362,7 +362,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             if (!IsValid(model))
                 return 0;
 
-            // isNew is false here so the uniqueness check treats these as existing records.
+            // insertCase is false here so the uniqueness check treats these as existing records.
             if (model.ItemTax.NotNull())
             {
                 CheckUniqueConstraint<ItemTaxModel>(model.ItemTax, insertCase: false);
