@@ -54,8 +54,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Common
 
             if (_dicSchemas.ContainsKey(key))
             {
-                var keyValue = _dicSchemas.FirstOrDefault(f => f.Key == key);
-                return keyValue.Value;
+                return _dicSchemas[key];
             }
 
             var tableName = GetTableName<T>();
