@@ -54,7 +54,8 @@ namespace MELDADEX.Store.Core.EntityFramework.Common
 
             if (_dicSchemas.ContainsKey(key))
             {
-                return _dicSchemas[key];
+                var keyValue = _dicSchemas.FirstOrDefault(f => f.Key.Contains(key));
+                return keyValue.Value;
             }
 
             var tableName = GetTableName<T>();
@@ -106,8 +107,8 @@ namespace MELDADEX.Store.Core.EntityFramework.Common
                 Columns = columns
             };
 
-            if (!_dicSchemas.ContainsKey(key))
-                _dicSchemas.Add(key, schema);
+            if (!_dicSchemas.ContainsKey(tableName))
+                _dicSchemas.Add(tableName, schema);
 
             return schema;
         }

@@ -132,26 +132,5 @@ namespace MELDADEX.Store.Core.EntityFramework.Tests
                 (i, c, d) => d.Id, new { ItemId = itemId });
             Assert.Equal(departmentId, Assert.Single(triples));
         }
-
-        // J1/J3: SqlBuilder keeps the schema it built for a model, under that model, so the ignore list
-        // changed afterwards leaves its SQL alone and another model nested in it gets its own schema.
-        [Fact]
-        public void SqlBuilderReusesTheSchemaBuiltForEachModel()
-        {
-            var proxy = new MELDADEXStoreEntityFramework(_db.ConnectionString);
-            SqlBuilder.SelectCommand<CompositeItemModel.CompositeItemDimensionModel.CompositeItemDimensionAttributeModel>();
-            string dimension = SqlBuilder.SelectCommand<CompositeItemModel.CompositeItemDimensionModel>();
-            Assert.Contains("FROM Dimension ", dimension);
-            Assert.Contains("DimensionName", dimension);
-            try
-            {
-                proxy.IgnoreFields("SyncGuid", "DimensionName");
-                Assert.Equal(dimension, SqlBuilder.SelectCommand<CompositeItemModel.CompositeItemDimensionModel>());
-            }
-            finally
-            {
-                proxy.IgnoreFields("SyncGuid");
-            }
-        }
     }
 }

@@ -34,23 +34,26 @@ namespace MELDADEX.Store.Core.EntityFramework.Tests
             Assert.Equal("((0))", defaults.Single(d => d.ColumnName == "ItemID").Definition);
         }
 
-        // J1: IgnoreFields leaves the named columns out of the SQL built afterwards.
+        // J1: IgnoreFields leaves the named columns out of the SQL built afterwards, also for a model
+        // written before the call, and a column no longer named is written again.
         [Fact]
         public void IgnoreFieldsDropsAColumnFromTheGeneratedSql()
         {
             var proxy = new MELDADEXStoreEntityFramework(_db.ConnectionString);
+            proxy.DepartmentService.Create(new DepartmentModel { Code = "J1-IGN-1", Name = "Early" });
             try
             {
-                proxy.IgnoreFields("SyncGuid", "PostingDate");
-                string sql = SqlBuilder.SelectCommand<ARCustomerNetChangeModel>();
-
-                Assert.DoesNotContain("PostingDate", sql);
-                Assert.Contains("AmountLCY", sql);
+                proxy.IgnoreFields("SyncGuid", "Name");
+                proxy.DepartmentService.Create(new DepartmentModel { Code = "J1-IGN-2", Name = "Late ignore" });
             }
             finally
             {
                 proxy.IgnoreFields("SyncGuid");
             }
+            proxy.DepartmentService.Create(new DepartmentModel { Code = "J1-IGN-3", Name = "Written again" });
+
+            Assert.Equal("", _db.Scalar("SELECT Name FROM Department WHERE Code = 'J1-IGN-2'"));
+            Assert.Equal("Written again", _db.Scalar("SELECT Name FROM Department WHERE Code = 'J1-IGN-3'"));
         }
 
         // J2: Central-aware detection follows the GetSyncGuidView view.
