@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 
 namespace MELDADEX.Store.Core.EntityFramework.Models
@@ -19,6 +20,10 @@ namespace MELDADEX.Store.Core.EntityFramework.Models
             DBDateTime = DateTime.Now;
             SyncGuid = Guid.NewGuid();
         }
+
+        [Key]
+        [Column("ID", TypeName = "identity")]
+        public int Id { get; set; }
 
         [Column("UserID")]
         public int UserId { get; set; }

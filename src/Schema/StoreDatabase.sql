@@ -262,7 +262,6 @@ CREATE TABLE [dbo].[AR_Transaction] (
 )
 GO
 
--- AuditLog: the model has no key; [ID] is added as primary key.
 CREATE TABLE [dbo].[AuditLog] (
     [ID] int IDENTITY(1,1) NOT NULL,
     [UserID] int NOT NULL CONSTRAINT [DF_AuditLog_UserID] DEFAULT ((0)),

@@ -574,6 +574,15 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                     columnValue = arAccountLinkModel.LinkID.ToString();
                     break;
 
+                // An audit entry has no unique column: like PhysicalInventoryEntryModel, the key
+                // stands in, so the check passes on update.
+                case nameof(AuditLogModel):
+                    var auditLogModel = (value as AuditLogModel);
+                    columnKeyValue = auditLogModel.Id;
+                    columnName = "ID";
+                    columnValue = auditLogModel.Id.ToString();
+                    break;
+
                 // Any model added to the unique check needs a case here, or saving it fails with
                 // this exception.
                 default:

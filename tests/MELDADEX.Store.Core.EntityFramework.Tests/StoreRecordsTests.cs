@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using MELDADEX.Store.Core.EntityFramework.Enums;
 using MELDADEX.Store.Core.EntityFramework.Exceptions;
 using MELDADEX.Store.Core.EntityFramework.Models;
@@ -84,6 +85,29 @@ namespace MELDADEX.Store.Core.EntityFramework.Tests
             Assert.Equal(read.Cashier.Id, logged.UserId);
 
             Assert.Throws<UniqueConstraintException>(() => auditLog.Create(new AuditLogModel { Cashier = new CashierModel { Number = "J37-C1" } }));
+        }
+
+        // J37: an audit entry is updated and deleted by its key, in the sync and async forms.
+        [Fact]
+        public async Task AuditLogEntryIsUpdatedAndDeletedByItsKey()
+        {
+            var auditLog = _db.Proxy.AuditLogService;
+            int id = auditLog.Create(new AuditLogModel { Operation = 7, AdditionalInfo = "J37 first" });
+            int other = auditLog.Create(new AuditLogModel { Operation = 7, AdditionalInfo = "J37 other" });
+
+            var entry = auditLog.Get(id);
+            entry.AdditionalInfo = "J37 changed";
+            Assert.Equal(1, auditLog.Update(entry));
+            Assert.Equal("J37 changed", auditLog.Get(id).AdditionalInfo);
+            entry.AdditionalInfo = "J37 changed again";
+            Assert.Equal(1, await auditLog.UpdateAsync(entry));
+            Assert.Equal("J37 changed again", (await auditLog.GetAsync(id)).AdditionalInfo);
+            Assert.Equal("J37 other", auditLog.Get(other).AdditionalInfo);
+
+            Assert.Equal(1, auditLog.Delete(id));
+            Assert.Null(auditLog.Get(id));
+            Assert.Equal(1, await auditLog.DeleteAsync(other));
+            Assert.Null(await auditLog.GetAsync(other));
         }
 
         // J41: a schedule is created with its segments, found, updated, and deleted only once forced past its segments.
