@@ -159,8 +159,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Common
         public static string SelectCommand<T>()
         {
             Schema schema = Get<T>();
-            // Unlike the other SELECT builders, names here are not bracketed.
-            return "SELECT " + string.Join(", ", schema.Columns.Select(f => f.Name + " AS " + f.PropertyName)) + " FROM " + schema.TableName + " ";
+            return "SELECT " + string.Join(", ", schema.Columns.Select(f => "[" + f.Name + "] AS [" + f.PropertyName + "]")) + " FROM " + schema.TableName + " ";
         }
 
         public static string SelectCommand<T>(string parameters)

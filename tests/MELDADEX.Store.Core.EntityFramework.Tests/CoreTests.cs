@@ -95,6 +95,10 @@ namespace MELDADEX.Store.Core.EntityFramework.Tests
                 "SELECT I.ID AS Id, I.Description, D.ID AS Id, D.Name FROM Item I INNER JOIN Department D ON D.ID = I.DepartmentID WHERE I.ID = @ItemId",
                 (item, dep) => item.Description + "/" + dep.Name, new { ItemId = itemId });
             Assert.Equal("Kettle/Kitchen", Assert.Single(pairs));
+
+            int orderId = proxy.PurchaseOrderService.Create(new PurchaseOrderModel { PONumber = "J3-PO", To = "Back room" });
+            var orders = proxy.PurchaseOrderService.QueryBy<PurchaseOrderModel>(SqlBuilder.SelectCommand<PurchaseOrderModel>());
+            Assert.Equal("Back room", orders.Single(o => o.Id == orderId).To);
         }
 
         // J10: an item is created, read back, refused a second time under the same code, and deleted.
