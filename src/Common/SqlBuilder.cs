@@ -67,7 +67,8 @@ namespace MELDADEX.Store.Core.EntityFramework.Common
 
             // SyncGuid goes into the shared ignore list, so the property filter below leaves it
             // out of this schema and every schema built afterwards.
-            if (_isCentralAware.HasValue && !_isCentralAware.Value)
+            if (_isCentralAware.HasValue && !_isCentralAware.Value
+                && !MELDADEXStoreEntityFramework.IgnoredFieldList.Any(f => f.Equals("SyncGuid", StringComparison.OrdinalIgnoreCase)))
             {
                 MELDADEXStoreEntityFramework.IgnoredFieldList.Add("SyncGuid");
             }
@@ -353,7 +354,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Common
                 else
                 {
                     var val = constraintValue.Definition.TrimEnd(')').TrimStart('(');
-                    if (val.Equals("getdate()", StringComparison.CurrentCultureIgnoreCase))
+                    if (val.Equals("getdate", StringComparison.CurrentCultureIgnoreCase))
                     {
                         value = DateTime.Now;
                     }
