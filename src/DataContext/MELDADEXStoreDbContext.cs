@@ -61,7 +61,7 @@ namespace MELDADEX.Store.Core.EntityFramework.DataContext
             else
             {
                 // Commands created outside any transaction close the shared connection when
-                // disposed. The next Create call reopens it.
+                // disposed, unless a unit of work is open then. The next Create call reopens it.
                 command.Disposed += SqlCommand_Disposed;
             }
 
@@ -72,7 +72,14 @@ namespace MELDADEX.Store.Core.EntityFramework.DataContext
 
         private void SqlCommand_Disposed(object sender, EventArgs e)
         {
-            CloseConnection();
+            _rwLock.EnterReadLock();
+            bool hasOpenUnits = _uows.Count > 0;
+            _rwLock.ExitReadLock();
+
+            if (!hasOpenUnits)
+            {
+                CloseConnection();
+            }
         }
 
         private void RemoveTransaction(UnitOfWork obj)
