@@ -156,7 +156,8 @@ namespace MELDADEX.Store.Core.EntityFramework.Extensions
 
             // When IsCentralAware is false, SyncGuid is excluded through the shared
             // IgnoredFieldList.
-            if (!MELDADEXStoreEntityFramework.Initialize().IsCentralAware)
+            if (!MELDADEXStoreEntityFramework.Initialize().IsCentralAware
+                && !MELDADEXStoreEntityFramework.IgnoredFieldList.Any(f => f.Equals("SyncGuid", StringComparison.OrdinalIgnoreCase)))
             {
                 MELDADEXStoreEntityFramework.IgnoredFieldList.Add("SyncGuid");
             }
@@ -232,7 +233,8 @@ namespace MELDADEX.Store.Core.EntityFramework.Extensions
 
             // SyncGuid is added to IgnoredFieldList here, yet a required SyncGuid still passes the
             // filter below.
-            if (!MELDADEXStoreEntityFramework.Initialize().IsCentralAware || requiredFields.Contains("SyncGuid"))
+            if (!MELDADEXStoreEntityFramework.Initialize().IsCentralAware
+                && !MELDADEXStoreEntityFramework.IgnoredFieldList.Any(f => f.Equals("SyncGuid", StringComparison.OrdinalIgnoreCase)))
             {
                 MELDADEXStoreEntityFramework.IgnoredFieldList.Add("SyncGuid");
             }
