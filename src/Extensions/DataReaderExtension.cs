@@ -245,13 +245,16 @@ namespace MELDADEX.Store.Core.EntityFramework.Extensions
         {
             Dictionary<string, PropertyInfo> dic;
 
-            if (!propertyCacheDictionary.TryGetValue(type, out dic))
+            lock (propertyCacheDictionary)
             {
-                dic = type.GetProperties(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).ToDictionary(
-                  p => p.Name.ToUpper()
-                , p => p);
+                if (!propertyCacheDictionary.TryGetValue(type, out dic))
+                {
+                    dic = type.GetProperties(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).ToDictionary(
+                      p => p.Name.ToUpper()
+                    , p => p);
 
-                propertyCacheDictionary[type] = dic;
+                    propertyCacheDictionary[type] = dic;
+                }
             }
 
             return dic;
