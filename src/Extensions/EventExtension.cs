@@ -99,10 +99,12 @@ namespace MELDADEX.Store.Core.EntityFramework.Extensions
 
         private static void ProcessException(Delegate handler, Exception e)
         {
-            // Only the exception's type name and the handler's target and method end up in the
-            // message.
+            // DynamicInvoke wraps the handler's exception in a TargetInvocationException. The
+            // message names the handler's own exception type, target and method, and that
+            // exception is kept as the inner exception.
+            var inner = (e is System.Reflection.TargetInvocationException && e.InnerException != null) ? e.InnerException : e;
             throw new Exception(String.Format("Exception \"{0}\" has been thrown by \"{1}\" extension, ({2})",
-                e.GetType().Name, handler.Target, handler.Method));
+                inner.GetType().Name, handler.Target, handler.Method), inner);
         }
     }
 }
