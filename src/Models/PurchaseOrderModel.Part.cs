@@ -37,7 +37,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Models
             string fOBPoint = "",
             string freight = "",
             int currencyId = 0,
-            double exchangeRate = 0,
+            double exchangeRate = 1.0,
             string pOTitle = "",
             POType pOType = POType.PurchaseOrder,
             int worksheetId = 0,
@@ -102,10 +102,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Models
             // this body. The mirroring setters below depend on that, because they write to
             // PODOrder without a null check.
             this.StoreId = storeId;
-            // This assigns the field, not the PONumber property, so poNumber is not copied into
-            // PODOrder.Number. PODOrder.Number is set from the number argument further down, which
-            // defaults to "".
-            this.poNumber = poNumber;
+            // This assigns the PONumber property, so poNumber is also copied into PODOrder.Number.
+            // The Number assignment further down keeps it unless a number argument is given.
+            this.PONumber = poNumber;
             this.Status = status;
             this.SupplierId = supplierId;
             // dateCreated and lastUpdated here are the initializer timestamps, not parameters.
@@ -121,8 +120,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Models
             this.FOBPoint = fOBPoint;
             this.Freight = freight;
             this.CurrencyId = currencyId;
-            // This replaces the 1.0 field default with the exchangeRate argument, which defaults
-            // to 0.
+            // The exchangeRate argument defaults to 1.0, the field's own default.
             this.ExchangeRate = exchangeRate;
             this.LastUpdated = lastUpdated;
             this.POTitle = pOTitle;
@@ -176,7 +174,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Models
             this.DocType = docType;
             this.DocSource = docSource;
             this.DocOption = docOption;
-            this.Number = number;
+            this.Number = string.IsNullOrEmpty(number) ? poNumber : number;
             this.DelStatus = delStatus;
             this.InvStatus = invStatus;
 
