@@ -81,7 +81,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Models
 			string fOBPoint = "",
 			string freight = "",
 			int currencyId = 0,
-			double exchangeRate = 0.0,
+			double exchangeRate = 1.0,
 			string pOTitle = "",
 			POType pOType = POType.TransferIn,
 			int worksheetId = 0,
@@ -143,8 +143,8 @@ namespace MELDADEX.Store.Core.EntityFramework.Models
 			decimal totalTax = 0m)
 		{
 			// poNumber goes to the field, not to the PONumber setter, so PODOrder.Number is set
-			// only by the later Number assignment. With the defaults it ends up as "" even when
-			// poNumber is given.
+			// only by the later Number assignment. That assignment uses poNumber when number is
+			// not given.
 			StoreId = storeId;
 			this.poNumber = poNumber;
 			Status = status;
@@ -160,8 +160,8 @@ namespace MELDADEX.Store.Core.EntityFramework.Models
 			FOBPoint = fOBPoint;
 			Freight = freight;
 			CurrencyId = currencyId;
-			// The parameter default is 0.0, which replaces the field's 1.0 whenever exchangeRate
-			// is omitted here.
+			// The parameter default is 1.0, which matches the field's initial value whenever
+			// exchangeRate is omitted here.
 			ExchangeRate = exchangeRate;
 			LastUpdated = lastUpdated;
 			POTitle = pOTitle;
@@ -211,7 +211,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Models
 			DocType = docType;
 			DocSource = docSource;
 			DocOption = docOption;
-			Number = number;
+			Number = string.IsNullOrEmpty(number) ? poNumber : number;
 			DelStatus = delStatus;
 			InvStatus = invStatus;
 			AllocationID = allocationID;
