@@ -111,6 +111,12 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 			if (model.Customer.NotNull())
 				model.CustomerID = Add(model.Customer).ToInt();
 
+			if (model.ARAccount.NotNull())
+			{
+				int accountID = Add(model.ARAccount).ToInt();
+				Add(new ARAccountLinkModel { LinkID = model.CustomerID, LinkType = 1, AccountID = accountID });
+			}
+
 			if (model.Tender.NotNull())
 				model.TenderID = Add(model.Tender).ToInt();
 

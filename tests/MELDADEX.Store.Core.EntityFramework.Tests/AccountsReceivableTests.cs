@@ -239,6 +239,10 @@ namespace MELDADEX.Store.Core.EntityFramework.Tests
             Assert.Equal(1, proxy.ARTransactionService.Delete(transaction.ID, true));
             Assert.Null(ar.GetLedgerEntry(entry.ID));
             Assert.Null(ar.GetLedgerEntryDetail(detail.ID));
+
+            var other = NewCustomer("J32-C2");
+            int withAccount = proxy.ARTransactionService.Create(new ARTransactionModel { CustomerID = other.Id, Reference = "", ARAccount = new ARAccountModel { Number = "J32-A2", Name = "Ann Lee" } });
+            Assert.Equal("J32-A2", proxy.ARTransactionService.Get(withAccount, RelatedARTransaction.Account).ARAccount.Number);
         }
     }
 }
