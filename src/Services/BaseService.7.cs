@@ -5,6 +5,7 @@ using MELDADEX.Store.Core.EntityFramework.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -280,7 +281,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 {
                     if (typeof(T) == typeof(int) || typeof(T) == typeof(short) || typeof(T) == typeof(double) || typeof(T) == typeof(decimal) || typeof(T) == typeof(DateTime))
                     {
-                        command.CommandText = SqlBuilder.SelectCommand<TModel>($"{paramName} IN ({string.Join(",", values)})");
+                        command.CommandText = SqlBuilder.SelectCommand<TModel>($"{paramName} IN ({string.Join(",", values.Select(v => FormatInValue(v)))})");
                     }
                     else
                     {
@@ -307,7 +308,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 {
                     if (typeof(T) == typeof(int) || typeof(T) == typeof(short) || typeof(T) == typeof(double) || typeof(T) == typeof(decimal) || typeof(T) == typeof(DateTime))
                     {
-                        command.CommandText = SqlBuilder.SelectCommand<TModel>($"{paramName} IN ({string.Join(",", values)})");
+                        command.CommandText = SqlBuilder.SelectCommand<TModel>($"{paramName} IN ({string.Join(",", values.Select(v => FormatInValue(v)))})");
                     }
                     else
                     {
@@ -323,6 +324,16 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 // Closing the reader also closes the connection.
                 return command.ExecuteReader(CommandBehavior.CloseConnection).MapToList<TModel>();
             }
+        }
+
+        private static string FormatInValue<T>(T value)
+        {
+            if (value is DateTime)
+            {
+                return "'" + ((DateTime)(object)value).ToString("yyyy-MM-dd'T'HH:mm:ss.fff", CultureInfo.InvariantCulture) + "'";
+            }
+
+            return Convert.ToString(value, CultureInfo.InvariantCulture);
         }
     }
 }
