@@ -229,6 +229,8 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             case "varchar":
                             case "char":
                             case "nchar":
+                            case "varbinary":
+                            case "binary":
                                 int maxLength = reader.IsDBNull(2) ? -1 : reader.GetInt32(2);
                                 dbType += maxLength == -1 ? "(max)" : $"({maxLength})";
                                 break;
