@@ -716,7 +716,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             if (!ModelState(model).IsValidIfNoThrowException)
                 return false;
 
-            if (!ModelState(model.TaxId).IsValidIfNoThrowException)
+            if (!ModelState(model.SaleTax).IsValidIfNoThrowException)
                 return false;
 
             if (!ModelState(model.Supplier).IsValidIfNoThrowException)
