@@ -40,7 +40,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
         /// </summary>
         private const string GetRelatedPhysicalInventoryEntriesQuery = @"
             SELECT physicalInventoryEntry.* FROM PhysicalInventory 
-            LEFT JOIN physicalInventoryEntry ON physicalInventoryEntry.PhysicalInventoryID = PhysicalInventory.ID 
+            INNER JOIN physicalInventoryEntry ON physicalInventoryEntry.PhysicalInventoryID = PhysicalInventory.ID 
             WHERE {0}";
         #endregion
 

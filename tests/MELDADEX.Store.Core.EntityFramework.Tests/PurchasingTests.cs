@@ -293,6 +293,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Tests
             Assert.Throws<ForeignKeyConstraintException>(() => sessions.Delete(id));
             Assert.Equal(1, entries.Delete(oneId));
             Assert.Equal(2, entries.Delete("PhysicalInventoryID = @Id", new { Id = id }));
+            Assert.Empty(sessions.Get(id, RelatedPhysicalInventory.PhysicalInventoryEntries).PhysicalInventoryEntries);
             Assert.Equal(1, sessions.Delete(id));
         }
 
