@@ -348,6 +348,11 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             // rather than just the id.
             SalesRepModel model = GetById<SalesRepModel>(id);
 
+            if (model == null)
+            {
+                return 0;
+            }
+
             if (Event_DeleteBefore != null)
             {
                 var e = new System.ComponentModel.CancelEventArgs();
@@ -382,6 +387,11 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
         public async System.Threading.Tasks.Task<int> DeleteAsync(int id, bool bForce = false)
         {
             SalesRepModel model = await GetByIdAsync<SalesRepModel>(id);
+
+            if (model == null)
+            {
+                return 0;
+            }
 
             if (Event_DeleteBefore != null)
             {

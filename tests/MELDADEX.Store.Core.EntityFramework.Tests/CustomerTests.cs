@@ -238,6 +238,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Tests
             proxy.CustomerService.Delete(customerId);
             Assert.Equal(1, reps.Delete(id));
             Assert.Null(reps.Get(id));
+            Assert.Equal(0, reps.Delete(id));
         }
     }
 }
