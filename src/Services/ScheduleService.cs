@@ -283,6 +283,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                     return 0;
             }
 
+            if (model == null)
+                return 0;
+
             // Unless bForce is set, segment references by ScheduleId are checked after the
             // before-event and before the unit of work is opened. bForce skips this check.
             if (!bForce)
@@ -315,6 +318,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 if (e.Cancel)
                     return 0;
             }
+
+            if (model == null)
+                return 0;
 
             // Same reference check as Delete, awaited, and skipped when bForce is true.
             if (!bForce)

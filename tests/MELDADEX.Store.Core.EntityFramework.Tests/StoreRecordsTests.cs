@@ -138,6 +138,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Tests
             Assert.NotNull(schedules.Get(id));
             Assert.Equal(1, schedules.Delete(id, true));
             Assert.Null(schedules.Get(id));
+            Assert.Equal(0, schedules.Delete(id));
         }
 
         // J41: a segment is created with a new schedule, read back with it, moved and deleted.
