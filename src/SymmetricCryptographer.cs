@@ -47,6 +47,7 @@ namespace MELDADEX.Store.Core.EntityFramework
             byte[] encryptedbytes = null;
 
             this.algorithm.Key = this.key;
+            this.algorithm.GenerateIV();
 
             //create encyptor
             using (ICryptoTransform encryptor = this.algorithm.CreateEncryptor())

@@ -46,6 +46,7 @@ namespace MELDADEX.Central.Models.Cryptographer
             byte[] encryptedbytes = null;
 
             this.algorithm.Key = this.key;
+            this.algorithm.GenerateIV();
 
             //create encyptor
             using (ICryptoTransform encryptor = this.algorithm.CreateEncryptor())
