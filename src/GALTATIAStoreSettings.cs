@@ -41,8 +41,7 @@ namespace MELDADEX.Store.Core.EntityFramework
         {
             get
             {
-                string reportsDir = CONFIG_FILE_REL_PATH;
-                return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), reportsDir);
+                return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), CONFIG_FILE_REL_PATH);
             }
         }
 
@@ -204,7 +203,7 @@ namespace MELDADEX.Store.Core.EntityFramework
             XmlNode tempNode = null;
             foreach (string section in sections)
             {
-                tempPath += ("/" + section);
+                tempPath += (CONFIG_SECTION_PATH_SEPARATOR + section);
                 tempNode = configDoc.SelectSingleNode(tempPath);
                 if (tempNode == null)
                 {
@@ -402,10 +401,10 @@ namespace MELDADEX.Store.Core.EntityFramework
 
         public static bool GetValueBool(string sectionPath, string attributeName, bool defaultValue)
         {
-            bool bool1;
-            if (!bool.TryParse(GetValue(sectionPath, attributeName, false), out bool1))
-                bool1 = defaultValue;
-            return bool1;
+            bool value;
+            if (!bool.TryParse(GetValue(sectionPath, attributeName, false), out value))
+                value = defaultValue;
+            return value;
         }
 
         public static int GetValueInt(string sectionPath, string attributeName)
@@ -423,7 +422,7 @@ namespace MELDADEX.Store.Core.EntityFramework
 
         public static int? GetValueNullableInt(string sectionPath, string attributeName)
         {
-            return GetValueNullableInt(sectionPath, attributeName, new int?());
+            return GetValueNullableInt(sectionPath, attributeName, null);
         }
 
         public static int? GetValueNullableInt(string sectionPath, string attributeName, int? defaultValue)
@@ -431,7 +430,7 @@ namespace MELDADEX.Store.Core.EntityFramework
             int num;
             if (!int.TryParse(GALTATIAStoreSettings.GetValue(sectionPath, attributeName, false), out num))
                 return defaultValue;
-            return new int?(num);
+            return num;
         }
 
         public static double GetValueDouble(string sectionPath, string attributeName)
@@ -443,7 +442,7 @@ namespace MELDADEX.Store.Core.EntityFramework
         {
             double num;
             if (!double.TryParse(GALTATIAStoreSettings.GetValue(sectionPath, attributeName, false), out num))
-                num = (double)defaultValue;
+                num = defaultValue;
             return num;
         }
 
