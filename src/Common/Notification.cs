@@ -14,7 +14,6 @@ namespace MELDADEX.Store.Core.EntityFramework.Common
         protected Notification(string message)
             : this(string.Empty, message)
         {
-            _message = message;
         }
 
         protected Notification(string propertyName, string message)
