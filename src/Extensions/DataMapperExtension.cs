@@ -80,12 +80,11 @@ namespace MELDADEX.Store.Core.EntityFramework.Extensions
 
                     if (fromPro != null)
                     {
-                        // convertToType is the source property's type and convertFromType is the
-                        // target's. The test asks whether the target can hold the source value.
-                        Type convertToType = (Nullable.GetUnderlyingType(fromPro.PropertyType) ?? fromPro.PropertyType);
-                        Type convertFromType = (Nullable.GetUnderlyingType(toPro.PropertyType) ?? toPro.PropertyType);
+                        // The test asks whether the target can hold the source value.
+                        Type sourceType = (Nullable.GetUnderlyingType(fromPro.PropertyType) ?? fromPro.PropertyType);
+                        Type targetType = (Nullable.GetUnderlyingType(toPro.PropertyType) ?? toPro.PropertyType);
 
-                        if (convertFromType.IsAssignableFrom(convertToType)
+                        if (targetType.IsAssignableFrom(sourceType)
                             && toPro.CanWrite
                             && !IsIgnoreCopy(toPro))
                         {
