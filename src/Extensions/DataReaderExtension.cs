@@ -296,28 +296,26 @@ namespace MELDADEX.Store.Core.EntityFramework.Extensions
             {
                 for (var i = 0; i < splitIndexes.Count; i++)
                 {
-                    var j = i;
-
-                    switch (j)
+                    switch (i)
                     {
                         case 0:
                             // Each used slot gets a fresh object on every row.
-                            firstObj = reader.MapToSingle<T1>(0, splitIndexes[j]);
+                            firstObj = reader.MapToSingle<T1>(0, splitIndexes[i]);
                             break;
                         case 1:
-                            secondObj = reader.MapToSingle<T2>(splitIndexes[j - 1], splitIndexes[j]);
+                            secondObj = reader.MapToSingle<T2>(splitIndexes[i - 1], splitIndexes[i]);
                             break;
                         case 2:
-                            thirdObj = reader.MapToSingle<T3>(splitIndexes[j - 1], splitIndexes[j]);
+                            thirdObj = reader.MapToSingle<T3>(splitIndexes[i - 1], splitIndexes[i]);
                             break;
                         case 3:
-                            fourthObj = reader.MapToSingle<T4>(splitIndexes[j - 1], splitIndexes[j]);
+                            fourthObj = reader.MapToSingle<T4>(splitIndexes[i - 1], splitIndexes[i]);
                             break;
                         case 4:
-                            fifthObj = reader.MapToSingle<T5>(splitIndexes[j - 1], splitIndexes[j]);
+                            fifthObj = reader.MapToSingle<T5>(splitIndexes[i - 1], splitIndexes[i]);
                             break;
                         case 5:
-                            sixthObj = reader.MapToSingle<T6>(splitIndexes[j - 1], splitIndexes[j]);
+                            sixthObj = reader.MapToSingle<T6>(splitIndexes[i - 1], splitIndexes[i]);
                             break;
                     }
                 }
@@ -373,18 +371,16 @@ namespace MELDADEX.Store.Core.EntityFramework.Extensions
             {
                 for (var i = 0; i < splitIndexes.Count; i++)
                 {
-                    var j = i;
-
-                    switch (j)
+                    switch (i)
                     {
                         case 0:
-                            firstObj = await reader.MapToSingleAsync<T1>(0, splitIndexes[j]);
+                            firstObj = await reader.MapToSingleAsync<T1>(0, splitIndexes[i]);
                             break;
                         case 1:
-                            secondObj = await reader.MapToSingleAsync<T2>(splitIndexes[j - 1], splitIndexes[j]);
+                            secondObj = await reader.MapToSingleAsync<T2>(splitIndexes[i - 1], splitIndexes[i]);
                             break;
                         case 2:
-                            thirdObj = await reader.MapToSingleAsync<T3>(splitIndexes[j - 1], splitIndexes[j]);
+                            thirdObj = await reader.MapToSingleAsync<T3>(splitIndexes[i - 1], splitIndexes[i]);
                             break;
 
                     }
