@@ -180,10 +180,10 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             }
                             break;
                         case RelatedCustomer.Store:
-                            var pricingGroups = GetById<StoreModel>(models.GroupBy(f => f.StoreId).Select(f => f.Key).ToArray());
+                            var stores = GetById<StoreModel>(models.GroupBy(f => f.StoreId).Select(f => f.Key).ToArray());
                             foreach (var model in models)
                             {
-                                model.Store = pricingGroups.Where(f => f.Id == model.StoreId).FirstOrDefault();
+                                model.Store = stores.Where(f => f.Id == model.StoreId).FirstOrDefault();
                             }
                             break;
                     }
@@ -239,10 +239,10 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             }
                             break;
                         case RelatedCustomer.Store:
-                            var pricingGroups = await GetByIdAsync<StoreModel>(models.GroupBy(f => f.StoreId).Select(f => f.Key).ToArray());
+                            var stores = await GetByIdAsync<StoreModel>(models.GroupBy(f => f.StoreId).Select(f => f.Key).ToArray());
                             foreach (var model in models)
                             {
-                                model.Store = pricingGroups.Where(f => f.Id == model.StoreId).FirstOrDefault();
+                                model.Store = stores.Where(f => f.Id == model.StoreId).FirstOrDefault();
                             }
                             break;
                     }

@@ -191,60 +191,60 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             }
                         case RelatedItem.Supplier:
                             {
-                                IList<SupplierModel> models2 = GetById<SupplierModel>(models.GroupBy(f => f.SupplierId).Select(f => f.Key).ToArray());
-                                if (models2 != null)
+                                IList<SupplierModel> suppliers = GetById<SupplierModel>(models.GroupBy(f => f.SupplierId).Select(f => f.Key).ToArray());
+                                if (suppliers != null)
                                 {
                                     foreach (var item in models)
                                     {
-                                        item.Supplier = models2.FirstOrDefault(f => f.Id == item.SupplierId);
+                                        item.Supplier = suppliers.FirstOrDefault(f => f.Id == item.SupplierId);
                                     }
                                 }
                                 break;
                             }
                         case RelatedItem.QuantityDiscount:
                             {
-                                IList<QuantityDiscountModel> models2 = GetById<QuantityDiscountModel>(models.GroupBy(f => f.QuantityDiscountId).Select(f => f.Key).ToArray());
-                                if (models2 != null)
+                                IList<QuantityDiscountModel> quantityDiscounts = GetById<QuantityDiscountModel>(models.GroupBy(f => f.QuantityDiscountId).Select(f => f.Key).ToArray());
+                                if (quantityDiscounts != null)
                                 {
                                     foreach (var item in models)
                                     {
-                                        item.QuantityDiscount = models2.FirstOrDefault(f => f.Id == item.QuantityDiscountId);
+                                        item.QuantityDiscount = quantityDiscounts.FirstOrDefault(f => f.Id == item.QuantityDiscountId);
                                     }
                                 }
                                 break;
                             }
                         case RelatedItem.Tender:
                             {
-                                IList<TenderModel> models2 = GetById<TenderModel>(models.GroupBy(f => f.TenderId).Select(f => f.Key).ToArray());
-                                if (models2 != null)
+                                IList<TenderModel> tenders = GetById<TenderModel>(models.GroupBy(f => f.TenderId).Select(f => f.Key).ToArray());
+                                if (tenders != null)
                                 {
                                     foreach (var item in models)
                                     {
-                                        item.Tender = models2.FirstOrDefault(f => f.Id == item.TenderId);
+                                        item.Tender = tenders.FirstOrDefault(f => f.Id == item.TenderId);
                                     }
                                 }
                                 break;
                             }
                         case RelatedItem.Message:
                             {
-                                IList<MessageModel> models2 = GetById<MessageModel>(models.GroupBy(f => f.MessageId).Select(f => f.Key).ToArray());
-                                if (models2 != null)
+                                IList<MessageModel> messages = GetById<MessageModel>(models.GroupBy(f => f.MessageId).Select(f => f.Key).ToArray());
+                                if (messages != null)
                                 {
                                     foreach (var item in models)
                                     {
-                                        item.Message = models2.FirstOrDefault(f => f.Id == item.MessageId);
+                                        item.Message = messages.FirstOrDefault(f => f.Id == item.MessageId);
                                     }
                                 }
                                 break;
                             }
                         case RelatedItem.Department:
                             {
-                                IList<DepartmentModel> models2 = GetById<DepartmentModel>(models.GroupBy(f => f.DepartmentId).Select(f => f.Key).ToArray());
-                                if (models2 != null)
+                                IList<DepartmentModel> departments = GetById<DepartmentModel>(models.GroupBy(f => f.DepartmentId).Select(f => f.Key).ToArray());
+                                if (departments != null)
                                 {
                                     foreach (var item in models)
                                     {
-                                        item.Department = models2.FirstOrDefault(f => f.Id == item.DepartmentId);
+                                        item.Department = departments.FirstOrDefault(f => f.Id == item.DepartmentId);
                                     }
                                 }
                                 break;
@@ -354,60 +354,60 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             }
                         case RelatedItem.Supplier:
                             {
-                                IList<SupplierModel> models2 = GetById<SupplierModel>(models.GroupBy(f => f.SupplierId).Select(f => f.Key).ToArray());
-                                if (models2 != null)
+                                IList<SupplierModel> suppliers = GetById<SupplierModel>(models.GroupBy(f => f.SupplierId).Select(f => f.Key).ToArray());
+                                if (suppliers != null)
                                 {
                                     foreach (var item in models)
                                     {
-                                        item.Supplier = models2.FirstOrDefault(f => f.Id == item.SupplierId);
+                                        item.Supplier = suppliers.FirstOrDefault(f => f.Id == item.SupplierId);
                                     }
                                 }
                                 break;
                             }
                         case RelatedItem.QuantityDiscount:
                             {
-                                IList<QuantityDiscountModel> models2 = GetById<QuantityDiscountModel>(models.GroupBy(f => f.QuantityDiscountId).Select(f => f.Key).ToArray());
-                                if (models2 != null)
+                                IList<QuantityDiscountModel> quantityDiscounts = GetById<QuantityDiscountModel>(models.GroupBy(f => f.QuantityDiscountId).Select(f => f.Key).ToArray());
+                                if (quantityDiscounts != null)
                                 {
                                     foreach (var item in models)
                                     {
-                                        item.QuantityDiscount = models2.FirstOrDefault(f => f.Id == item.QuantityDiscountId);
+                                        item.QuantityDiscount = quantityDiscounts.FirstOrDefault(f => f.Id == item.QuantityDiscountId);
                                     }
                                 }
                                 break;
                             }
                         case RelatedItem.Tender:
                             {
-                                IList<TenderModel> models2 = GetById<TenderModel>(models.GroupBy(f => f.TenderId).Select(f => f.Key).ToArray());
-                                if (models2 != null)
+                                IList<TenderModel> tenders = GetById<TenderModel>(models.GroupBy(f => f.TenderId).Select(f => f.Key).ToArray());
+                                if (tenders != null)
                                 {
                                     foreach (var item in models)
                                     {
-                                        item.Tender = models2.FirstOrDefault(f => f.Id == item.TenderId);
+                                        item.Tender = tenders.FirstOrDefault(f => f.Id == item.TenderId);
                                     }
                                 }
                                 break;
                             }
                         case RelatedItem.Message:
                             {
-                                IList<MessageModel> models2 = GetById<MessageModel>(models.GroupBy(f => f.MessageId).Select(f => f.Key).ToArray());
-                                if (models2 != null)
+                                IList<MessageModel> messages = GetById<MessageModel>(models.GroupBy(f => f.MessageId).Select(f => f.Key).ToArray());
+                                if (messages != null)
                                 {
                                     foreach (var item in models)
                                     {
-                                        item.Message = models2.FirstOrDefault(f => f.Id == item.MessageId);
+                                        item.Message = messages.FirstOrDefault(f => f.Id == item.MessageId);
                                     }
                                 }
                                 break;
                             }
                         case RelatedItem.Department:
                             {
-                                IList<DepartmentModel> models2 = GetById<DepartmentModel>(models.GroupBy(f => f.DepartmentId).Select(f => f.Key).ToArray());
-                                if (models2 != null)
+                                IList<DepartmentModel> departments = GetById<DepartmentModel>(models.GroupBy(f => f.DepartmentId).Select(f => f.Key).ToArray());
+                                if (departments != null)
                                 {
                                     foreach (var item in models)
                                     {
-                                        item.Department = models2.FirstOrDefault(f => f.Id == item.DepartmentId);
+                                        item.Department = departments.FirstOrDefault(f => f.Id == item.DepartmentId);
                                     }
                                 }
                                 break;
@@ -889,60 +889,60 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             }
                         case RelatedItem.Supplier:
                             {
-                                IList<SupplierModel> models2 = await GetByIdAsync<SupplierModel>(models.GroupBy(f => f.SupplierId).Select(f => f.Key).ToArray());
-                                if (models2 != null)
+                                IList<SupplierModel> suppliers = await GetByIdAsync<SupplierModel>(models.GroupBy(f => f.SupplierId).Select(f => f.Key).ToArray());
+                                if (suppliers != null)
                                 {
                                     foreach (var item in models)
                                     {
-                                        item.Supplier = models2.FirstOrDefault(f => f.Id == item.SupplierId);
+                                        item.Supplier = suppliers.FirstOrDefault(f => f.Id == item.SupplierId);
                                     }
                                 }
                                 break;
                             }
                         case RelatedItem.QuantityDiscount:
                             {
-                                IList<QuantityDiscountModel> models2 = await GetByIdAsync<QuantityDiscountModel>(models.GroupBy(f => f.QuantityDiscountId).Select(f => f.Key).ToArray());
-                                if (models2 != null)
+                                IList<QuantityDiscountModel> quantityDiscounts = await GetByIdAsync<QuantityDiscountModel>(models.GroupBy(f => f.QuantityDiscountId).Select(f => f.Key).ToArray());
+                                if (quantityDiscounts != null)
                                 {
                                     foreach (var item in models)
                                     {
-                                        item.QuantityDiscount = models2.FirstOrDefault(f => f.Id == item.QuantityDiscountId);
+                                        item.QuantityDiscount = quantityDiscounts.FirstOrDefault(f => f.Id == item.QuantityDiscountId);
                                     }
                                 }
                                 break;
                             }
                         case RelatedItem.Tender:
                             {
-                                IList<TenderModel> models2 = await GetByIdAsync<TenderModel>(models.GroupBy(f => f.TenderId).Select(f => f.Key).ToArray());
-                                if (models2 != null)
+                                IList<TenderModel> tenders = await GetByIdAsync<TenderModel>(models.GroupBy(f => f.TenderId).Select(f => f.Key).ToArray());
+                                if (tenders != null)
                                 {
                                     foreach (var item in models)
                                     {
-                                        item.Tender = models2.FirstOrDefault(f => f.Id == item.TenderId);
+                                        item.Tender = tenders.FirstOrDefault(f => f.Id == item.TenderId);
                                     }
                                 }
                                 break;
                             }
                         case RelatedItem.Message:
                             {
-                                IList<MessageModel> models2 = await GetByIdAsync<MessageModel>(models.GroupBy(f => f.MessageId).Select(f => f.Key).ToArray());
-                                if (models2 != null)
+                                IList<MessageModel> messages = await GetByIdAsync<MessageModel>(models.GroupBy(f => f.MessageId).Select(f => f.Key).ToArray());
+                                if (messages != null)
                                 {
                                     foreach (var item in models)
                                     {
-                                        item.Message = models2.FirstOrDefault(f => f.Id == item.MessageId);
+                                        item.Message = messages.FirstOrDefault(f => f.Id == item.MessageId);
                                     }
                                 }
                                 break;
                             }
                         case RelatedItem.Department:
                             {
-                                IList<DepartmentModel> models2 = await GetByIdAsync<DepartmentModel>(models.GroupBy(f => f.DepartmentId).Select(f => f.Key).ToArray());
-                                if (models2 != null)
+                                IList<DepartmentModel> departments = await GetByIdAsync<DepartmentModel>(models.GroupBy(f => f.DepartmentId).Select(f => f.Key).ToArray());
+                                if (departments != null)
                                 {
                                     foreach (var item in models)
                                     {
-                                        item.Department = models2.FirstOrDefault(f => f.Id == item.DepartmentId);
+                                        item.Department = departments.FirstOrDefault(f => f.Id == item.DepartmentId);
                                     }
                                 }
                                 break;
