@@ -227,7 +227,7 @@ AND (A.[ClosingDate] IS NULL)) ORDER BY A.[DueDate], A.[ID]";
             var accountLink = new ARAccountLinkModel();
             accountLink.AccountID = aRAccountModel.ID;
             accountLink.LinkID = customer.Id;
-            accountLink.LinkType = (byte)1; //AR_Account.SetAccountLink(ID,Customer.id,AR_AccountLink.LinkType (Customer=1, User=3))
+            accountLink.LinkType = 1; //AR_Account.SetAccountLink(ID,Customer.id,AR_AccountLink.LinkType (Customer=1, User=3))
             AccountLinkSave(accountLink);  //Create link account
 
             return aRAccountModel;
@@ -302,7 +302,7 @@ AND (A.[ClosingDate] IS NULL)) ORDER BY A.[DueDate], A.[ID]";
             var accountLink = new ARAccountLinkModel();
             accountLink.AccountID = account.ID;
             accountLink.LinkID = customer.Id;
-            accountLink.LinkType = (byte)1; //AR_Account.SetAccountLink(ID,Customer.id,AR_AccountLink.LinkType (Customer=1, User=3))
+            accountLink.LinkType = 1; //AR_Account.SetAccountLink(ID,Customer.id,AR_AccountLink.LinkType (Customer=1, User=3))
             AccountLinkSave(accountLink);  //Create link account
 
             return account;
@@ -361,22 +361,22 @@ AND (A.[ClosingDate] IS NULL)) ORDER BY A.[DueDate], A.[ID]";
 
         public string GetRR_AppData()
         {
-            object balance = ExecuteScalar(GetRRAppData_AccountSettings_Query, CommandType.Text, null);
+            object appDataText = ExecuteScalar(GetRRAppData_AccountSettings_Query, CommandType.Text, null);
             // When no row matches, the scalar is null and an empty string is returned.
-            if (balance != null)
+            if (appDataText != null)
             {
-                return balance.ToString();
+                return appDataText.ToString();
             }
             return string.Empty;
         }
 
         public string GetRRAppData_AccountBillingSettings()
         {
-            object balance = ExecuteScalar(GetRRAppData_AccountBillingSettings_Query, CommandType.Text, null);
+            object appDataText = ExecuteScalar(GetRRAppData_AccountBillingSettings_Query, CommandType.Text, null);
             // When no row matches, the scalar is null and an empty string is returned.
-            if (balance != null)
+            if (appDataText != null)
             {
-                return balance.ToString();
+                return appDataText.ToString();
             }
             return string.Empty;
         }
@@ -511,9 +511,7 @@ AND (A.[ClosingDate] IS NULL)) ORDER BY A.[DueDate], A.[ID]";
 
         public int SaveAuditEntry(ARAuditEntryModel auditEntry)
         {
-            int result = 0;
-            result = Add<ARAuditEntryModel>(auditEntry).ToInt();
-            return result;
+            return Add<ARAuditEntryModel>(auditEntry).ToInt();
         }
 
         public ARAuditEntryModel GetAuditEntry(int id)
@@ -523,14 +521,12 @@ AND (A.[ClosingDate] IS NULL)) ORDER BY A.[DueDate], A.[ID]";
 
         public int SaveLedgerEntry(ARLedgerEntryModel ledgerEntry)
         {
-            int result = 0;
-            result = Add<ARLedgerEntryModel>(ledgerEntry).ToInt();
-            return result;
+            return Add<ARLedgerEntryModel>(ledgerEntry).ToInt();
         }
 
         public int UpdateLedgerEntry(ARLedgerEntryModel ledgerEntry)
         {
-            return Modify<ARLedgerEntryModel>(ledgerEntry).ToInt();
+            return Modify<ARLedgerEntryModel>(ledgerEntry);
         }
 
         public ARLedgerEntryModel GetLedgerEntry(int id)
@@ -546,9 +542,7 @@ AND (A.[ClosingDate] IS NULL)) ORDER BY A.[DueDate], A.[ID]";
 
         public int SaveLedgerEntryDetail(ARLedgerEntryDetailModel ledgerEntryDetail)
         {
-            int result = 0;
-            result = Add<ARLedgerEntryDetailModel>(ledgerEntryDetail).ToInt();
-            return result;
+            return Add<ARLedgerEntryDetailModel>(ledgerEntryDetail).ToInt();
         }
 
         public int UpdateLedgerEntryDetail(ARLedgerEntryDetailModel ledgerEntryDetail)
