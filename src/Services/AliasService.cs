@@ -165,7 +165,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 
             // Both adds are made inside the unit of work above and are saved together by the
             // SaveChanges call below.
-            var rowsAffected = Add(model);
+            var newId = Add(model);
 
             //  Attempts to save changes
             uow.SaveChanges();
@@ -178,7 +178,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             }
 
             //  Returns result of add
-            return rowsAffected.ToInt();
+            return newId.ToInt();
         }
 
         public async Task<int> CreateAsync(AliasModel model)
@@ -216,7 +216,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 model.ItemId = (await AddAsync(model.Item)).ToInt();
             }
 
-            var rowsAffected = await AddAsync(model);
+            var newId = await AddAsync(model);
 
             //  Attempts to save changes
             uow.SaveChanges();
@@ -227,7 +227,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             }
 
             //  Returns result of add
-            return rowsAffected.ToInt();
+            return newId.ToInt();
         }
 
         public int Update(AliasModel model)

@@ -168,18 +168,18 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 
             var columnName = string.Empty;
             var columnValue = string.Empty;
-            var insertColumnNameCase = string.Empty;
+            var keyColumnName = string.Empty;
 
             if (!insertCase)
             {
-                insertColumnNameCase = "ID";
+                keyColumnName = "ID";
             }
 
             // This runs after the insertCase check so that on updates the key column is LinkID
             // rather than ID. On inserts the name is set but never used.
             if (typeof(TModel).Name == "ARAccountLinkModel")
             {
-                insertColumnNameCase = "LinkID";
+                keyColumnName = "LinkID";
             }
 
             var columnKeyValue = 0;
@@ -203,7 +203,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 // Example: updating an ItemModel with Id 12 and ItemLookupCode "A100" filters on
                 // "ItemLookupCode = @__p1 AND ID != @__p2" with __p1 = "A100" and __p2 = 12, so
                 // only other items with "A100" count.
-                existCommand = SqlBuilder.ExistCommand<TModel>($"{columnName} = @__p1 AND {insertColumnNameCase} != @__p2");
+                existCommand = SqlBuilder.ExistCommand<TModel>($"{columnName} = @__p1 AND {keyColumnName} != @__p2");
                 exist = this.Exist<TModel>(existCommand, parameters: new { __p1 = columnValue, __p2 = columnKeyValue });
             }
 
@@ -225,16 +225,16 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 
             var columnName = string.Empty;
             var columnValue = string.Empty;
-            var insertColumnNameCase = string.Empty;
+            var keyColumnName = string.Empty;
 
             if (!insertCase)
             {
-                insertColumnNameCase = "ID";
+                keyColumnName = "ID";
             }
 
             if (typeof(TModel).Name == "ARAccountLinkModel")
             {
-                insertColumnNameCase = "LinkID";
+                keyColumnName = "LinkID";
             }
 
             var columnKeyValue = 0;
@@ -251,7 +251,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             }
             else
             {
-                existCommand = SqlBuilder.ExistCommand<TModel>($"{columnName} = @__p1 AND {insertColumnNameCase} != @__p2");
+                existCommand = SqlBuilder.ExistCommand<TModel>($"{columnName} = @__p1 AND {keyColumnName} != @__p2");
                 exist = await this.ExistAsync<TModel>(existCommand, parameters: new { __p1 = columnValue, __p2 = columnKeyValue });
             }
 

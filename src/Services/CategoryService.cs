@@ -245,18 +245,18 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             }
 
             //add category .
-            var itemclassId = this.Add<CategoryModel>(model).ToInt();
+            var categoryId = this.Add<CategoryModel>(model).ToInt();
 
             // Insert relationship
             if (model.Items.NotNull()) {
                 // Need to supply relationship key for child models . default is 0 , that mean it does not exit in relational database
-                model.Items.Each(f => { f.CategoryId = itemclassId; });
+                model.Items.Each(f => { f.CategoryId = categoryId; });
                 this.AddRange<ItemModel>(model.Items);
             }
             // Insert relationship
             if (model.CompositeItems.NotNull()) {
                 // Need to supply relationship key for child models . default is 0 , that mean it does not exit in relational database
-                model.CompositeItems.Each(f => { f.CategoryId = itemclassId; });
+                model.CompositeItems.Each(f => { f.CategoryId = categoryId; });
                 this.AddRange<CompositeItemModel>(model.CompositeItems);
             }
             // All adds above share this unit of work, and nothing is saved until this call.
@@ -267,7 +267,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             if (Event_Created != null)
                 Event_Created(model, null);
 
-            return itemclassId;
+            return categoryId;
         }
 
         /// <summary>
@@ -311,18 +311,18 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             }
 
             //add category .
-            var itemclassId = (await this.AddAsync<CategoryModel>(model)).ToInt();
+            var categoryId = (await this.AddAsync<CategoryModel>(model)).ToInt();
 
             // Insert relationship
             if (model.Items.NotNull()) {
                 // Need to supply relationship key for child models . default is 0 , that mean it does not exit in relational database
-                model.Items.Each(f => { f.CategoryId = itemclassId; });
+                model.Items.Each(f => { f.CategoryId = categoryId; });
                 await this.AddRangeAsync<ItemModel>(model.Items);
             }
             // Insert relationship
             if (model.CompositeItems.NotNull()) {
                 // Need to supply relationship key for child models . default is 0 , that mean it does not exit in relational database
-                model.CompositeItems.Each(f => { f.CategoryId = itemclassId; });
+                model.CompositeItems.Each(f => { f.CategoryId = categoryId; });
                 await this.AddRangeAsync<CompositeItemModel>(model.CompositeItems);
             }
             uow.SaveChanges();
@@ -330,7 +330,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             if (Event_Created != null)
                 Event_Created(model, null);
 
-            return itemclassId;
+            return categoryId;
         }
 
         /// <summary>

@@ -25,9 +25,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             // validated and saved.
             if (Event_CreateBefore != null)
             {
-                var dea = new CancelEventArgs();
-                Event_CreateBefore(model, dea);
-                if (dea.Cancel)
+                var args = new CancelEventArgs();
+                Event_CreateBefore(model, args);
+                if (args.Cancel)
                 {
                     // A return of 0 means nothing was created, whether a listener cancelled or
                     // validation failed.
@@ -92,9 +92,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
         {
             if (Event_CreateBefore != null)
             {
-                var dea = new CancelEventArgs();
-                Event_CreateBefore(model, dea);
-                if (dea.Cancel)
+                var args = new CancelEventArgs();
+                Event_CreateBefore(model, args);
+                if (args.Cancel)
                 {
                     return 0;
                 }

@@ -449,10 +449,10 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 case RelatedItemClassComponent.Kits:
                     // Every model receives a list, empty when no kit points at it, so Kits is not
                     // left null after this include.
-                    var details = GetBy<KitModel, int>(models.GroupBy(f => f.Id).Select(f => f.Key).ToArray(), "ComponentItemID");
+                    var kits = GetBy<KitModel, int>(models.GroupBy(f => f.Id).Select(f => f.Key).ToArray(), "ComponentItemID");
                     foreach (var model in models)
                     {
-                        model.Kits = details.Where(f => f.ComponentItemId == model.Id).ToList();
+                        model.Kits = kits.Where(f => f.ComponentItemId == model.Id).ToList();
                     }
                     break;
             }
@@ -478,10 +478,10 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                     }
                     break;
                 case RelatedItemClassComponent.Kits:
-                    var details = await GetByAsync<KitModel, int>(models.GroupBy(f => f.Id).Select(f => f.Key).ToArray(), "ComponentItemID");
+                    var kits = await GetByAsync<KitModel, int>(models.GroupBy(f => f.Id).Select(f => f.Key).ToArray(), "ComponentItemID");
                     foreach (var model in models)
                     {
-                        model.Kits = details.Where(f => f.ComponentItemId == model.Id).ToList();
+                        model.Kits = kits.Where(f => f.ComponentItemId == model.Id).ToList();
                     }
                     break;
             }

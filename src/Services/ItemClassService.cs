@@ -140,8 +140,8 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                         case RelatedItemClass.Dimension:
                             // Dimension keys are Int16 and are looked up through the Id column.
                             var dims = await GetByAsync<CompositeItemModel.CompositeItemDimensionModel, Int16>(models.Select(f => f.DimensionId).ToArray(), "Id");
-                            foreach (var dimension in models)
-                                dimension.Dimension = dims.FirstOrDefault(f => f.Id == dimension.DimensionId);
+                            foreach (var item in models)
+                                item.Dimension = dims.FirstOrDefault(f => f.Id == item.DimensionId);
                             break;
                         case RelatedItemClass.ItemClassComponents:
                             if (models != null)
@@ -686,8 +686,8 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                     break;
                 case RelatedItemClass.Dimension:
                     var dims = GetBy<CompositeItemModel.CompositeItemDimensionModel, Int16>(models.GroupBy(f => f.DimensionId).Select(f => f.Key).ToArray(), "Id");
-                    foreach (var dimension in models)
-                        dimension.Dimension = dims.FirstOrDefault(f => f.Id == dimension.DimensionId);
+                    foreach (var item in models)
+                        item.Dimension = dims.FirstOrDefault(f => f.Id == item.DimensionId);
                     break;
                 case RelatedItemClass.ItemClassComponents:
                     if (models != null)

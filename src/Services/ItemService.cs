@@ -828,9 +828,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                         case RelatedItem.ItemExt:
                             // Only the first ext row for the item is used. With no row, ItemExt
                             // keeps its previous value.
-                            var item = await GetByAsync<ItemExtModel, int>(new[] { model.Id }, "ItemId");
-                            if (item != null && item.Count > 0)
-                                model.ItemExt = item[0];
+                            var itemExts = await GetByAsync<ItemExtModel, int>(new[] { model.Id }, "ItemId");
+                            if (itemExts != null && itemExts.Count > 0)
+                                model.ItemExt = itemExts[0];
                             break;
                         case RelatedItem.ItemValueLogList:
                             model.ItemValueLogList = await GetByAsync<ItemValueLogModel, int>(new[] { model.Id }, "ItemID");
