@@ -337,7 +337,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
         {
             // These two integers are joined into "0,1" and written into the query text with
             // string.Format. The search criteria itself is sent as the PONumber parameter.
-            var poTypes = new[] { 0, 1 };
+            var poTypes = new[] { (int)POType.PurchaseOrder, (int)POType.PurchaseOrderGeneratedFromCentral };
             List<PurchaseOrderModel> orders = Query<PurchaseOrderModel, PODOrderModel, PurchaseOrderModel>(
                     string.Format(GetOrderByPONumberQuery, string.Join(",", poTypes)),
                     (order, podOrder) =>
@@ -424,7 +424,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
         /// </summary>
         public async Task<IList<PurchaseOrderModel>> GetMultiAsync(string criteriaSearch, params RelatedPurchaseOrder[] includedObjects)
         {
-            var poTypes = new [] {0, 1};
+            var poTypes = new[] { (int)POType.PurchaseOrder, (int)POType.PurchaseOrderGeneratedFromCentral };
             var queryResult = await QueryAsync<PurchaseOrderModel, PODOrderModel, PurchaseOrderModel>(
                     string.Format(GetOrderByPONumberQuery, string.Join(",", poTypes)),
                     (order, podOrder) =>
@@ -580,9 +580,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             }
 
             // The order is added after store, supplier, currency and ship-via, so their new keys
-            // are already in its foreign key fields. Its own key, biDol, is needed by every step
+            // are already in its foreign key fields. Its own key, purchaseOrderId, is needed by every step
             // that follows.
-            var biDol = Add(model);
+            var purchaseOrderId = Add(model);
 
             // PODOrder is added only after the order, since its RmsID is set to the order's new
             // key. PODOrderID then receives the PODOrder's own key, which the entry loop below
@@ -590,7 +590,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             if (Check.NotNull(model.PODOrder))
             {
                 //Update RMSID
-                model.PODOrder.RmsID = biDol.ToInt();
+                model.PODOrder.RmsID = purchaseOrderId.ToInt();
                 //PODOrder
                 model.PODOrderID = Add(model.PODOrder).ToInt();
             }
@@ -600,7 +600,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             {
 
                 // Entries are stamped with the new order key before they are inserted.
-                model.PurchaseOrderEntries.Each(f => f.PurchaseOrderID = biDol.ToInt());
+                model.PurchaseOrderEntries.Each(f => f.PurchaseOrderID = purchaseOrderId.ToInt());
 
                 IList<object> newIDs = AddRange(model.PurchaseOrderEntries);
 
@@ -636,7 +636,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             uow.SaveChanges();
             Event_Created?.Invoke(model, null);
 
-            return biDol.ToInt();
+            return purchaseOrderId.ToInt();
         }
 
         #endregion
@@ -715,17 +715,17 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 model.ShipViaID = (await AddAsync(model.ShipViaModel)).ToInt();
             }
 
-            var biDol = await AddAsync(model);
+            var purchaseOrderId = await AddAsync(model);
 
             if (Check.NotNull(model.PODOrder))
             {
-                model.PODOrder.RmsID = biDol.ToInt();
+                model.PODOrder.RmsID = purchaseOrderId.ToInt();
                 model.PODOrderID = (await AddAsync(model.PODOrder)).ToInt();
             }
 
             if (model.PurchaseOrderEntries != null && model.PurchaseOrderEntries.Count > 0)
             {
-                model.PurchaseOrderEntries.Each(f => f.PurchaseOrderID = biDol.ToInt());
+                model.PurchaseOrderEntries.Each(f => f.PurchaseOrderID = purchaseOrderId.ToInt());
 
                 IList<object> newIDs = await AddRangeAsync(model.PurchaseOrderEntries);
 
@@ -747,7 +747,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             uow.SaveChanges();
 
             Event_Created?.Invoke(model, null);
-            return biDol.ToInt();
+            return purchaseOrderId.ToInt();
         }
 
         #endregion

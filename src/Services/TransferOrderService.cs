@@ -305,7 +305,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
         {
             // These ids are comma-joined into the query text, e.g. "2,3,4,5". Only the search
             // criteria goes in as a parameter.
-            var poTypeIDs = new[] { 2, 3, 4, 5 };
+            var poTypeIDs = new[] { (int)POType.TransferIn, (int)POType.TransferOut, (int)POType.TransferInCreatedFromCentral, (int)POType.TransferOutCreatedFromCentral };
             var entities = Query<TransferOrderModel, PODOrderModel, TransferOrderModel>(
                 string.Format(GetOrderByPONumberQuery, string.Join(",", poTypeIDs)),
                 (order, podOrder) =>
@@ -378,9 +378,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             // handlers may see an invalid model.
             if (Event_CreateBefore != null)
             {
-                var parameters = new CancelEventArgs();
-                Event_CreateBefore(model, parameters);
-                if (parameters.Cancel)
+                var e = new CancelEventArgs();
+                Event_CreateBefore(model, e);
+                if (e.Cancel)
                     return 0;
             }
 
@@ -435,15 +435,15 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             {
                 // Every entry is stamped with the new order id before insertion.
                 model.TransferOrderEntries.Each(f => f.TransferOrderID = result.ToInt());
-                var result2s = AddRange(model.TransferOrderEntries);
+                var newIDs = AddRange(model.TransferOrderEntries);
                 var transferOrderEntries = model.TransferOrderEntries.ToList();
                 // This relies on AddRange returning ids in the same order as the entries. Entry i
                 // takes id i, and its PODOrderEntry reuses that id as RmsID and points at the new
                 // PODOrder.
                 for (int i = 0; i < transferOrderEntries.Count; i++)
                 {
-                    transferOrderEntries[i].ID = result2s[i].ToInt();
-                    transferOrderEntries[i].PODOrderEntry.RmsID = result2s[i].ToInt();
+                    transferOrderEntries[i].ID = newIDs[i].ToInt();
+                    transferOrderEntries[i].PODOrderEntry.RmsID = newIDs[i].ToInt();
                     transferOrderEntries[i].PODOrderEntry.OrderID = model.PODOrderID;
                     model.PODOrderEntries.Add(transferOrderEntries[i].PODOrderEntry);
                 }
@@ -472,9 +472,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             // The before-event can veto the update through Cancel. It runs before validation.
             if (Event_UpdateBefore != null)
             {
-                var parameters = new CancelEventArgs();
-                Event_UpdateBefore(model, parameters);
-                if (parameters.Cancel)
+                var e = new CancelEventArgs();
+                Event_UpdateBefore(model, e);
+                if (e.Cancel)
                     return 0;
             }
             if (!IsValid(model))
@@ -548,9 +548,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             {
                 if (Event_DeleteBefore != null)
                 {
-                    var parameters = new CancelEventArgs();
-                    Event_DeleteBefore(model, parameters);
-                    if (parameters.Cancel)
+                    var e = new CancelEventArgs();
+                    Event_DeleteBefore(model, e);
+                    if (e.Cancel)
                         return 0;
                 }
                 // Unless bForce is set, the delete is refused when PODOrder rows reference this
