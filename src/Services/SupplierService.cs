@@ -35,9 +35,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             var model = GetById<SupplierModel>(id);
             if (model != null)
             {
-                foreach (RelatedSupplier objInStockOut in includedObjects)
+                foreach (RelatedSupplier relatedSupplier in includedObjects)
                 {
-                    switch (objInStockOut)
+                    switch (relatedSupplier)
                     {
                         case RelatedSupplier.Items:
                             // Each relation costs its own query, keyed on this supplier's id only.
@@ -65,9 +65,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             var model = await GetByIdAsync<SupplierModel>(id);
             if (model != null)
             {
-                foreach (RelatedSupplier objInStockOut in includedObjects)
+                foreach (RelatedSupplier relatedSupplier in includedObjects)
                 {
-                    switch (objInStockOut)
+                    switch (relatedSupplier)
                     {
                         case RelatedSupplier.Items:
                             model.Items = await GetByAsync<ItemModel, int>(new int[] { model.Id }, "SupplierID");
@@ -420,7 +420,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             #region sub items
             if (model.Currency != null)
             {
-                Modify(model.Currency).ToInt();
+                Modify(model.Currency);
             }
             #endregion
 
