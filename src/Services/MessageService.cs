@@ -109,9 +109,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             // The caller's text is bound unchanged as the LIKE pattern, so the caller supplies any
             // wildcards: "Promo%" matches every title starting with Promo, and a value with no %
             // or _ matches only that exact title.
-            const string RETURN_SQL = "Title LIKE @Title";
+            const string WHERE_SQL = "Title LIKE @Title";
 
-            string sqlCommand = SqlBuilder.SelectCommand<MessageModel>(RETURN_SQL);
+            string sqlCommand = SqlBuilder.SelectCommand<MessageModel>(WHERE_SQL);
 
             var models = this.GetBy<MessageModel>(sqlCommand, new
             {
@@ -151,9 +151,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
         public async Task<IList<MessageModel>> GetMultiAsync(string criteriaSearch, params RelatedMessage[] includedObjects)
         {
             // Same rule as GetMulti: the caller's text is the LIKE pattern, wildcards included.
-            const string RETURN_SQL = "Title LIKE @Title";
+            const string WHERE_SQL = "Title LIKE @Title";
 
-            string sqlCommand = SqlBuilder.SelectCommand<MessageModel>(RETURN_SQL);
+            string sqlCommand = SqlBuilder.SelectCommand<MessageModel>(WHERE_SQL);
 
             var models = await this.GetByAsync<MessageModel>(sqlCommand, new
             {

@@ -213,14 +213,14 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             bool noDupFound = false;
             // Unlike the Max query, this count ignores DocType, so a new number must be unused
             // across the whole table.
-            string strTblName = string.Format("SELECT Count([ID]) FROM {0} WHERE [NUMBER]=@Number", isInvoice == true ? "POD_Invoice" : "POD_Order");
+            string strCountQuery = string.Format("SELECT Count([ID]) FROM {0} WHERE [NUMBER]=@Number", isInvoice == true ? "POD_Invoice" : "POD_Order");
             string strNewNumber = string.Empty;
             // Steps forward until a candidate is unused. This covers gaps and numbers that the Max
             // string comparison ranks out of order.
             while (!noDupFound)
             {
                 strNewNumber = GetNewMaskOrder(mask.Mask, mask.Seperator, mask.Constant1, mask.Constant2, mask.Constant3, seqNumber);
-                noDupFound = ExecuteScalar(strTblName, System.Data.CommandType.Text, new[] { new SqlParameter("@Number", strNewNumber) }).ToInt() == 0;
+                noDupFound = ExecuteScalar(strCountQuery, System.Data.CommandType.Text, new[] { new SqlParameter("@Number", strNewNumber) }).ToInt() == 0;
                 seqNumber++;
             }
             // The loop increments after every check, so StartNumber ends one past the number

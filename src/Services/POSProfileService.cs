@@ -315,9 +315,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
         /// </summary>
         public int Delete(string code, bool bForce = false)
         {
-            string query = "Code = @__p1";
-            string expression = SqlBuilder.SelectCommand<POSProfileModel>(query);
-            IList<POSProfileModel> models = GetBy<POSProfileModel>(expression, new { __p1 = code }, CommandType.Text);
+            string expression = "Code = @__p1";
+            string query = SqlBuilder.SelectCommand<POSProfileModel>(expression);
+            IList<POSProfileModel> models = GetBy<POSProfileModel>(query, new { __p1 = code }, CommandType.Text);
             // Only a null result stops here.
             if (models == null)
             {
@@ -349,9 +349,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
         /// </summary>
         public async Task<int> DeleteAsync(string code, bool bForce = false)
         {
-            string query = "Code = @__p1";
-            string expression = SqlBuilder.SelectCommand<POSProfileModel>(query);
-            IList<POSProfileModel> models = await GetByAsync<POSProfileModel>(expression, new { __p1 = code }, CommandType.Text);
+            string expression = "Code = @__p1";
+            string query = SqlBuilder.SelectCommand<POSProfileModel>(expression);
+            IList<POSProfileModel> models = await GetByAsync<POSProfileModel>(query, new { __p1 = code }, CommandType.Text);
             if (models == null)
             {
                 return 0;

@@ -285,14 +285,14 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
             // The lookup returns a list, so the before-delete handlers and RemoveRange both
             // receive that list. The method returns zero when no row is found or a handler
             // cancels.
-            var model = this.GetBy<PhysicalInventoryEntryModel>(strSQL, new { __p1 = id });
+            var models = this.GetBy<PhysicalInventoryEntryModel>(strSQL, new { __p1 = id });
 
-            if (model.NotNull() && model.Count > 0)
+            if (models.NotNull() && models.Count > 0)
             {
                 if (Event_DeleteBefore != null)
                 {
                     var evt = new System.ComponentModel.CancelEventArgs();
-                    Event_DeleteBefore(model, evt);
+                    Event_DeleteBefore(models, evt);
                     if (evt.Cancel)
                     {
                         return 0;
@@ -300,9 +300,9 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                 }
 
                 IUnitOfWork uow = _dataContext.CreateUnitOfWork();
-                int result = this.RemoveRange(model);
+                int result = this.RemoveRange(models);
                 uow.SaveChanges();
-                Event_Deleted?.Invoke(model, null);
+                Event_Deleted?.Invoke(models, null);
                 return result;
             }
 

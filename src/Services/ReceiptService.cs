@@ -78,12 +78,12 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 					{
 						// The distinct store ids let each store load once; receipts with store ids
 						// 3, 3 and 5 fetch only stores 3 and 5.
-						IList<StoreModel> relatedObj1 = GetById<StoreModel>(models.GroupBy(f => f.StoreId).Select(f => f.Key).ToArray());
+						IList<StoreModel> stores = GetById<StoreModel>(models.GroupBy(f => f.StoreId).Select(f => f.Key).ToArray());
 						foreach (ReceiptModel model in models)
 						{
 							// A receipt whose store is not among the loaded ones keeps a null
 							// Store.
-							model.Store = relatedObj1.FirstOrDefault(f => f.Id == model.StoreId);
+							model.Store = stores.FirstOrDefault(f => f.Id == model.StoreId);
 						}
 					}
 				}
@@ -103,10 +103,10 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 				{
 					if(item == RelatedReceipt.Store)
 					{
-						IList<StoreModel> relatedObj1 = await GetByIdAsync<StoreModel>(models.GroupBy(f => f.StoreId).Select(f => f.Key).ToArray());
+						IList<StoreModel> stores = await GetByIdAsync<StoreModel>(models.GroupBy(f => f.StoreId).Select(f => f.Key).ToArray());
 						foreach (ReceiptModel model in models)
 						{
-							model.Store = relatedObj1.FirstOrDefault(f => f.Id == model.StoreId);
+							model.Store = stores.FirstOrDefault(f => f.Id == model.StoreId);
 						}
 					}
 				}

@@ -85,8 +85,8 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
         {
             // The pattern goes to LIKE exactly as given and no wildcards are added, so the caller
             // supplies them (for example "CA%"). Several tenders can match.
-            var where = Common.SqlBuilder.SelectCommand<TenderModel>($"Code LIKE @Code");
-            var models = GetBy<TenderModel>(where, new
+            var sql = Common.SqlBuilder.SelectCommand<TenderModel>($"Code LIKE @Code");
+            var models = GetBy<TenderModel>(sql, new
             {
                 Code = criteriaSearch
             });
@@ -140,8 +140,8 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 
         public async Task<IList<TenderModel>> GetMultiAsync(string criteriaSearch, params RelatedTender[] includedObjects)
         {
-            var where = Common.SqlBuilder.SelectCommand<TenderModel>($"Code LIKE @Code");
-            var models = await GetByAsync<TenderModel>(where, new
+            var sql = Common.SqlBuilder.SelectCommand<TenderModel>($"Code LIKE @Code");
+            var models = await GetByAsync<TenderModel>(sql, new
             {
                 Code = criteriaSearch
             });
@@ -437,8 +437,8 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
         /// </summary>
         public int Delete(string tenderCode, bool bForce = false)
         {
-            var where = Common.SqlBuilder.SelectCommand<TenderModel>("Code = @Code");
-            var tenderModels = GetBy<TenderModel>(where, new { Code = tenderCode });
+            var sql = Common.SqlBuilder.SelectCommand<TenderModel>("Code = @Code");
+            var tenderModels = GetBy<TenderModel>(sql, new { Code = tenderCode });
 
             if (tenderModels == null)
             {
@@ -476,8 +476,8 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
 
         public async Task<int> DeleteAsync(string tenderCode, bool bForce = false)
         {
-            var where = Common.SqlBuilder.SelectCommand<TenderModel>("Code = @Code");
-            var models = await GetByAsync<TenderModel>(where, new { Code = tenderCode });
+            var sql = Common.SqlBuilder.SelectCommand<TenderModel>("Code = @Code");
+            var models = await GetByAsync<TenderModel>(sql, new { Code = tenderCode });
 
             if (models == null)
             {
