@@ -9,6 +9,8 @@ using MELDADEX.Store.Core.EntityFramework.Extensions;
 using MELDADEX.Store.Core.EntityFramework.Models;
 using MELDADEX.Store.Core.EntityFramework.Enums;
 using MELDADEX.Store.Core.EntityFramework.DataContext;
+using MELDADEX.Store.Core.EntityFramework.Common;
+using MELDADEX.Store.Core.EntityFramework.Exceptions;
 
 #endregion Using
 
@@ -553,11 +555,11 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                     if (e.Cancel)
                         return 0;
                 }
-                // Unless bForce is set, the delete is refused when PODOrder rows reference this
-                // order by RmsID.
-                if (!bForce)
+                // Unless bForce is set, the delete is refused when PODOrder rows other than the
+                // order's own companion, which is removed below, reference this order by RmsID.
+                if (!bForce && Exist<PODOrderModel>(SqlBuilder.ExistCommand<PODOrderModel>("RmsID = @__p1 AND ID != @__p2"), new { __p1 = model.Id, __p2 = model.PODOrder?.ID ?? 0 }))
                 {
-                    CheckForeignKeyConstraint<PODOrderModel>("RmsID", model.Id);
+                    throw new ForeignKeyConstraintException(typeof(PODOrderModel).GetTableName(), model.Id);
                 }
                 var unitOfWork = _dataContext.CreateUnitOfWork();
                 // The PODOrder is removed before the order row, in the same unit of work.
