@@ -450,16 +450,16 @@ namespace MELDADEX.Store.Core.EntityFramework.Services
                             });
                         }
 
-                        // The new ids are matched to models by ItemID. Two logs with the same
-                        // ItemID in one batch make ToDictionary throw. A model whose ItemID comes
-                        // back from no row keeps its previous Id.
-                        var idMap = insertedBatch.ToDictionary(x => x.ItemID, x => x.ID);
+                        // The new ids are matched to models by ItemID; logs that share an ItemID
+                        // take that item's new ids one each. A model whose ItemID comes back from
+                        // no row keeps its previous Id.
+                        var idMap = insertedBatch.GroupBy(x => x.ItemID).ToDictionary(g => g.Key, g => new Queue<int>(g.Select(x => x.ID)));
 
                         foreach (var model in batch)
                         {
-                            if (idMap.TryGetValue(model.ItemId, out int id))
+                            if (idMap.TryGetValue(model.ItemId, out var ids) && ids.Count > 0)
                             {
-                                model.Id = id;
+                                model.Id = ids.Dequeue();
                             }
                         }
 
