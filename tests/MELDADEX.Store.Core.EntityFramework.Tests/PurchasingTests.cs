@@ -148,7 +148,8 @@ namespace MELDADEX.Store.Core.EntityFramework.Tests
 
         // J48: a transfer order is created with its POD_Order row and entries, read back with each
         // related set, found by number, updated (its entries stay on it), refused deletion while
-        // its POD_Order row refers to it, and deleted with force.
+        // another POD_Order row refers to it, deleted with force, and deleted with its own
+        // POD_Order row alone.
         [Fact]
         public async Task TransferOrderIsCreatedReadBackFoundUpdatedAndDeleted()
         {
@@ -190,9 +191,11 @@ namespace MELDADEX.Store.Core.EntityFramework.Tests
             Assert.Equal(1, transfers.Update(read));
             Assert.Equal(6, Assert.Single(transfers.Get(id, RelatedTransferOrder.TransferOrderEntries).TransferOrderEntries).QuantityOrdered);
 
+            Insert($"INSERT INTO POD_Order (RmsID, Number) VALUES ({id}, 'J48-OTHER')");
             Assert.Throws<ForeignKeyConstraintException>(() => transfers.Delete(id));
             Assert.Equal(1, transfers.Delete(id, true));
             Assert.Null(transfers.Get(id));
+            Assert.Equal(1, transfers.Delete(parentId));
         }
 
         // J49: order numbers follow the POP_Mask row from its start number, and the address fields
@@ -310,12 +313,17 @@ namespace MELDADEX.Store.Core.EntityFramework.Tests
             session.Status = PhysicalInventoryStatus.Calculated;
             var item = proxy.ItemService.Get(itemId);
             item.Quantity = 3;
-            var logs = new List<InventoryTransferLogModel> { new InventoryTransferLogModel { ItemId = itemId, Quantity = -2, ReferenceId = id, DateTransferred = DateTime.Now } };
+            var logs = new List<InventoryTransferLogModel>
+            {
+                new InventoryTransferLogModel { ItemId = itemId, Quantity = -2, ReferenceId = id, DateTransferred = DateTime.Now },
+                new InventoryTransferLogModel { ItemId = itemId, Quantity = -1, ReferenceId = id, DateTransferred = DateTime.Now },
+            };
 
             sessions.SaveCalculatedData(session, new List<ItemModel> { item }, "ID", new List<string> { "Quantity" }, logs, out var inserted);
 
-            Assert.Equal(logs[0].Id, Assert.Single(inserted).ID);
+            Assert.Equal(logs.Select(l => l.Id), inserted.Select(r => r.ID));
             Assert.Equal(-2, Scalar($"SELECT Quantity FROM InventoryTransferLog WHERE ID = {logs[0].Id}"));
+            Assert.Equal(-1, Scalar($"SELECT Quantity FROM InventoryTransferLog WHERE ID = {logs[1].Id}"));
             Assert.Equal(3, Scalar($"SELECT Quantity FROM Item WHERE ID = {itemId}"));
             Assert.Equal(PhysicalInventoryStatus.Calculated, sessions.Get(id).Status);
 
