@@ -1,5 +1,6 @@
 using MELDADEX.Store.Core.EntityFramework.Common;
 using MELDADEX.Store.Core.EntityFramework.Extensions;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
@@ -10,8 +11,8 @@ namespace MELDADEX.Store.Core.EntityFramework.DataContext
     {
         private static MELDADEXStoreAppSetting _instance;
 
-        private readonly Dictionary<string, IList<DefaultConstraintsModel>> _dicDefaultConstraints =
-            new Dictionary<string, IList<DefaultConstraintsModel>>();
+        private readonly ConcurrentDictionary<string, IList<DefaultConstraintsModel>> _dicDefaultConstraints =
+            new ConcurrentDictionary<string, IList<DefaultConstraintsModel>>();
 
         private static readonly object _lock = new object();
 
@@ -47,10 +48,10 @@ namespace MELDADEX.Store.Core.EntityFramework.DataContext
                         IList<DefaultConstraintsModel> result = reader.MapToList<DefaultConstraintsModel>();
 
                         // Rechecked inside the lock: another thread may have added the table while
-                        // this one waited, and Add throws on a duplicate key.
+                        // this one waited.
                         if (!_dicDefaultConstraints.ContainsKey(tableName))
                         {
-                            _dicDefaultConstraints.Add(tableName, result);
+                            _dicDefaultConstraints.TryAdd(tableName, result);
                         }
 
                         reader.Close();
