@@ -1,6 +1,7 @@
 using MELDADEX.Store.Core.EntityFramework.DataContext;
 using MELDADEX.Store.Core.EntityFramework.Extensions;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
@@ -16,7 +17,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Common
         /// <summary>
         /// Built schemas are kept for the life of the process and never removed.
         /// </summary>
-        static Dictionary<string, Schema> _dicSchemas = new Dictionary<string, Schema>();
+        static ConcurrentDictionary<string, Schema> _dicSchemas = new ConcurrentDictionary<string, Schema>();
         /// <summary>
         /// Columns with one of these TypeNames are left out of INSERT column lists and UPDATE SET
         /// lists, since the database produces their values.
@@ -109,7 +110,7 @@ namespace MELDADEX.Store.Core.EntityFramework.Common
             };
 
             if (!_dicSchemas.ContainsKey(tableName))
-                _dicSchemas.Add(tableName, schema);
+                _dicSchemas.TryAdd(tableName, schema);
 
             return schema;
         }
